@@ -1,0 +1,70 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Blocking no-internet screen that polls connectivity once per second, first after 1 second, and
+/// hides itself once Podesavanja.isOnline() returns true.
+/// </summary>
+public class InternetDialogFirtsTime : MonoBehaviour
+{
+    public GameObject loader;
+    public GameObject noInternetText;
+    public GameObject tryAgainButton;
+    public GameObject connectButton;
+
+    private void OnEnable()
+    {
+        SetButtonAndLoaderStatus(true);
+        // OnDisable is empty, so this repeating invoke is not cancelled there; re-enabling the
+        // object adds another repeating call.
+        InvokeRepeating("CheckIfIsConnected", 1, 1);
+    }
+
+    private void OnDisable()
+    {
+    }
+
+    public void ClickedOnTryAgainButton()
+    {
+        StartCoroutine("UpaliLoader");
+    }
+
+    public void ClickedOnConnectButton()
+    {
+        PodesiScenu.instanca.audioSrc.PlaySoundEfect(PodesiScenu.instanca.mEffect);
+        PodesiScenu.instanca.communication.GoToSettings();
+    }
+
+    /// <summary>
+    /// Both calls pass true, so the dialog shows the same text and connect button before and after
+    /// the 3 second wait.
+    /// </summary>
+    private IEnumerator UpaliLoader()
+    {
+        SetButtonAndLoaderStatus(true);
+        yield return new WaitForSeconds(3);
+        SetButtonAndLoaderStatus(true);
+
+    }
+
+    private void CheckIfIsConnected()
+    {
+        if(Podesavanja.isOnline())
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// true shows the message and connect button; false shows the loader and try-again button. The
+    /// two pairs are never visible together.
+    /// </summary>
+    private void SetButtonAndLoaderStatus(bool status)
+    {
+        loader.SetActive(!status);
+        noInternetText.SetActive(status);
+        tryAgainButton.SetActive(!status);
+        connectButton.SetActive(status);
+    }
+}
