@@ -22,7 +22,7 @@ public class AudioScript : MonoBehaviour {
 	/// <summary>
 	/// broj must be a valid index into efekti, or this throws.
 	/// </summary>
-	public void PlaySoundEfect(bool tr, int broj){
+	public void PlaySoundEfect(bool tr, int broj = 0){
 		if (tr == true) {
 			
 			this.GetComponent<AudioSource>().PlayOneShot(efekti[broj]);

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using LoaderSlicica;
+using static LoaderSlicica;
 
 /// <summary>
 /// Drives the in-game settings panel and back navigation; the settings panel being shown is tracked

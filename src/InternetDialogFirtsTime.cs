@@ -37,12 +37,11 @@ public class InternetDialogFirtsTime : MonoBehaviour
     }
 
     /// <summary>
-    /// Both calls pass true, so the dialog shows the same text and connect button before and after
-    /// the 3 second wait.
+    /// Shows the loader for 3 seconds, then the text and connect button again.
     /// </summary>
     private IEnumerator UpaliLoader()
     {
-        SetButtonAndLoaderStatus(true);
+        SetButtonAndLoaderStatus(false);
         yield return new WaitForSeconds(3);
         SetButtonAndLoaderStatus(true);
 

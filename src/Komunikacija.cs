@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.SceneManagement;
-using LoaderSlicica;
+using static LoaderSlicica;
 
 /// <summary>
 /// Singleton bridge between Unity and the Android activity: public methods with one string argument
@@ -481,7 +481,8 @@ public class Komunikacija : MonoBehaviour {
         }
         else if (arg == "nemaNativeBanner")
         {
-            nativeAdManager._instanca.hasNativeAdBanner = false;
+            // No ad: the native banner slot shows the sister-app promo.
+            nativeAdManager._instanca.hasNativeAdBanner = true;
         }
         else if(arg == "imaRegularBanner"){
               nativeAdManager._instanca.hasRegularBanner = true;

@@ -1,4 +1,4 @@
-using LoaderSlicica;
+using static LoaderSlicica;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -415,14 +415,12 @@ public class LoaderSlicica : MonoBehaviour
             puzzleScrollList.SetActive(true);
 
 
-            // Credits are built only for entries whose thumbnail is not yet downloaded. URLs are
-            // read at i + 1, but the credit fields at i, so a credit line comes from the node one
-            // position before its URLs.
+            // Credits are built only for entries whose thumbnail is not yet downloaded, each from
+            // its own node i + 1.
             for (int i = 0; i < Podesavanja.ukupan_broj_slika_za_download; i++)
             {
-                // listOfPuzzles[i] must exist here. The list was sized from the earlier picture
-                // count, so a JSON with more pictures than that throws.
-                if (!listOfPuzzles[i]._smallImageDownloaded)
+                // Pictures past the list's end are new ones; DownloadNewImages adds them.
+                if (i < listOfPuzzles.Count && !listOfPuzzles[i]._smallImageDownloaded)
                 {
                     string urlMaleSlike = _jsonNodeObject[i + 1]["urlMaleSlike"].Value;
                     string urlVelikeSlike = _jsonNodeObject[i + 1]["urlVelikeSlikeZaPrikaz"].Value;
@@ -430,10 +428,10 @@ public class LoaderSlicica : MonoBehaviour
                     listOfPuzzles[i]._smallImageURL = urlMaleSlike;
                     listOfPuzzles[i]._largeImageURL = urlVelikeSlike;
 
-                    string imeAutora = _jsonNodeObject[i]["imeAutora"].Value;
-                    string imeSlike = _jsonNodeObject[i]["imeSlike"].Value;
-                    string linkDoAutora = _jsonNodeObject[i]["linkDoAutora"].Value;
-                    string licenca = _jsonNodeObject[i]["licenca"].Value;
+                    string imeAutora = _jsonNodeObject[i + 1]["imeAutora"].Value;
+                    string imeSlike = _jsonNodeObject[i + 1]["imeSlike"].Value;
+                    string linkDoAutora = _jsonNodeObject[i + 1]["linkDoAutora"].Value;
+                    string licenca = _jsonNodeObject[i + 1]["licenca"].Value;
 
                     string tekstZaCredits = "\n" + imeSlike + "\n" + imeAutora + "\n" + linkDoAutora + "\n" + licenca;
 
@@ -442,7 +440,7 @@ public class LoaderSlicica : MonoBehaviour
             }
 
             // Credits are stored only the first time. Later runs keep the saved text unless the
-            // version check below overwrites it.
+            // version check below adds to it.
             if (!PlayerPrefs.HasKey("creditsText"))
             {
                 PlayerPrefs.SetString("creditsText", credits);
@@ -465,19 +463,13 @@ public class LoaderSlicica : MonoBehaviour
                     if (Directory.Exists(Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_slike))
                     {
                         // Indexes run from 1 to the picture count inclusive and match JSON
-                        // positions. listOfPuzzles[i] therefore reaches one slot past the last
-                        // picture, which only exists if the list is longer than the count.
+                        // positions. Only the credits of new pictures are added here; their
+                        // list entries are added by DownloadNewImages.
                         for (int i = 1; i < Podesavanja.ukupan_broj_slika_za_download + 1; i++)
                         {
                             bool imageStatus = listOfPuzzles.Exists(x => x._smallImageURL == _jsonNodeObject[i]["urlMaleSlike"].Value);
                             if (!imageStatus)
                             {
-                                string urlMaleSlike = _jsonNodeObject[i]["urlMaleSlike"].Value;
-                                string urlVelikeSlike = _jsonNodeObject[i]["urlVelikeSlikeZaPrikaz"].Value;
-
-                                listOfPuzzles[i]._smallImageURL = urlMaleSlike;
-                                listOfPuzzles[i]._largeImageURL = urlVelikeSlike;
-
                                 string imeAutora = _jsonNodeObject[i]["imeAutora"].Value;
                                 string imeSlike = _jsonNodeObject[i]["imeSlike"].Value;
                                 string linkDoAutora = _jsonNodeObject[i]["linkDoAutora"].Value;
@@ -489,7 +481,8 @@ public class LoaderSlicica : MonoBehaviour
                             }
                         }
 
-                        PlayerPrefs.SetString("creditsText", credits);
+                        // The new credits go after the saved ones.
+                        PlayerPrefs.SetString("creditsText", PlayerPrefs.GetString("creditsText") + credits);
                         Debug.Log("<color=yellow>PODESI CREDITS</color>");
                         PodesiScenu.instanca.creditsScreen.transform.GetComponent<Credits>().SetCreditsOnline();
                         Podesavanja.Prepare_For_Download();
@@ -872,9 +865,8 @@ public class LoaderSlicica : MonoBehaviour
     }
 
     /// <summary>
-    /// This appends puzzles that are in the JSON but not yet in the list. The new id is taken from
-    /// the last list entry, while file and cell names use id - 1, so the list index, the file index
-    /// and the cell index do not match here.
+    /// This appends puzzles that are in the JSON but not yet in the list. The new id is the next
+    /// list index, and the file and cell names use it too.
     /// </summary>
     IEnumerator DownloadNewImages()
     {
@@ -898,19 +890,19 @@ public class LoaderSlicica : MonoBehaviour
 
         for (int i = 0; i < Podesavanja.ukupan_broj_slika_za_download; i++)
         {
-            // Reads JSON nodes 0 to count-1, which includes the metadata node 0, unlike the i + 1
-            // reads in ParseJson.
-            bool imageStatus = listOfPuzzles.Exists(x => x._smallImageURL == _jsonNodeObject[i]["urlMaleSlike"].Value);
+            // Picture i is JSON node i + 1, as in ParseJson.
+            bool imageStatus = listOfPuzzles.Exists(x => x._smallImageURL == _jsonNodeObject[i + 1]["urlMaleSlike"].Value);
             if (!imageStatus)
             {
-                var newId = listOfPuzzles.LastOrDefault()._puzzleId;
-                string urlMaleSlike = _jsonNodeObject[newId]["urlMaleSlike"].Value;
-                string urlVelikeSlike = _jsonNodeObject[newId]["urlVelikeSlikeZaPrikaz"].Value;
+                var newId = listOfPuzzles.LastOrDefault()._puzzleId + 1;
+                string urlMaleSlike = _jsonNodeObject[i + 1]["urlMaleSlike"].Value;
+                string urlVelikeSlike = _jsonNodeObject[i + 1]["urlVelikeSlikeZaPrikaz"].Value;
 
                 listOfPuzzles.Add(new PuzzleObject(newId, urlMaleSlike, urlVelikeSlike, false, false, false));
 
-                string save_path = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_thumbs + "/thumb_" + (newId - 1) + ".jpg";
-                var www = new WWW(urlMaleSlike);
+                string save_path = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_thumbs + "/thumb_" + newId + ".jpg";
+                // The 512 variant, as in DownloadPic.
+                var www = new WWW(urlMaleSlike.Replace("s256", "s512"));
                 while (!www.isDone)
                 {
                     yield return null;
@@ -925,7 +917,7 @@ public class LoaderSlicica : MonoBehaviour
 
                     GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
                     puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
-                    puzzleElement.name = "slika" + (newId - 1);
+                    puzzleElement.name = "slika" + newId;
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                     puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
@@ -1319,7 +1311,8 @@ public class LoaderSlicica : MonoBehaviour
     {
         Debug.Log("IS ONLINE: " + Podesavanja.isOnline());
         Debug.Log("SKINUTE SVE MALE SLICICE: " + Podesavanja.zavrseno_skidanje_malih_slicica);
-        if (Podesavanja.isOnline() && !Podesavanja.zavrseno_skidanje_malih_slicica)
+        // A catalog download already in flight (poceoSkidanje) is not a retry.
+        if (Podesavanja.isOnline() && !Podesavanja.zavrseno_skidanje_malih_slicica && !poceoSkidanje)
         {
             clickedOnWiFiButton = true;
             ShowEmptyElementsForNoInternetHolder(false);

@@ -36,11 +36,12 @@ public class Resize : MonoBehaviour
 
         lastWidth = Screen.width;
         lastHeight = Screen.height;
+        StartCoroutine(check_for_resize());
     }
 
     IEnumerator check_for_resize()
     {
-        // The first check is delayed 2 seconds; nothing in this class starts this coroutine.
+        // Started by Start; the first check is delayed 2 seconds.
         yield return new WaitForSeconds(2);
 
         // Loops every 0.3 s until OnDestroy clears stay; ScreenSize is only refreshed when width

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LoaderSlicica;
+using static LoaderSlicica;
 
 /// <summary>
 /// Gameplay HUD controller for hint, preview and edge or corner filters. The static instanca is
@@ -82,10 +82,10 @@ public class ScreenController : MonoBehaviour
         {
             if (PodesiScenu.instanca.cornersActive)
             {
-                // The loop stops at i > 0, so index 0 is never hidden. It counts
+                // It counts
                 // "PuzzlePieceParent" objects but indexes the "PuzzlePiece" array, so the two tags
                 // must have matching counts.
-                for (int i = GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length - 1; i > 0; i--)
+                for (int i = GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length - 1; i >= 0; i--)
                 {
                     // Pieces whose name is not in ivica are hidden; only pieces that still have a
                     // grandparent are affected.
@@ -127,7 +127,7 @@ public class ScreenController : MonoBehaviour
         {
             if (PodesiScenu.instanca.edgesActive)
             {
-                for (int i = GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length - 1; i > 0; i--)
+                for (int i = GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length - 1; i >= 0; i--)
                 {
                     // Pieces whose name is not in saStrane are hidden, and only if the parent's
                     // name matches a direct child of puzzleContentHolder.

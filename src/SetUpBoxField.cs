@@ -1,4 +1,4 @@
-using LoaderSlicica;
+using static LoaderSlicica;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LoaderSlicica;
+using static LoaderSlicica;
 using System;
 using UnityEngine.SceneManagement;
 
@@ -107,8 +107,7 @@ public class SetUpBoxField1 : MonoBehaviour {
     {
         Debug.Log("CLICK ON NATIVE TWO GREEN BUTTON");
 
-        // Clicks check the general loaded flag, not the per-slot flag used when filling the box.
-        if (nativeAdManager._instanca.hasNativeAdLoaded)
+        if (nativeAdManager._instanca.hasNativeAdLoaded2)
         {
             nativeAdManager._instanca.OtvoriNativeAd("poz2");
         }

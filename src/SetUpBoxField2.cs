@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LoaderSlicica;
+using static LoaderSlicica;
 using System;
 using UnityEngine.SceneManagement;
 
@@ -103,8 +103,7 @@ public class SetUpBoxField2 : MonoBehaviour {
     {
         Debug.Log("CLICK ON NATIVE THREE GREEN BUTTON");
 
-        // Checks the general loaded flag, not the third-slot flag used for display.
-        if (nativeAdManager._instanca.hasNativeAdLoaded)
+        if (nativeAdManager._instanca.hasNativeAdLoaded3)
         {
             nativeAdManager._instanca.OtvoriNativeAd("poz3");
         }

@@ -234,9 +234,7 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 	public void ClickedOnNativeFourth () {
 		Debug.Log ("CLICK ON NATIVE FOURTH GREEN BUTTON");
-		// The check reads hasNativeAdLoaded, not hasNativeAdLoaded4, so clicks open slot "poz4"
-		// whenever the general flag is set.
-		if (nativeAdManager._instanca.hasNativeAdLoaded) {
+		if (nativeAdManager._instanca.hasNativeAdLoaded4) {
 			nativeAdManager._instanca.OtvoriNativeAd ("poz4");
 		}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Normal.Realistic;
  
 
 public class SettingsGamePageScript : MonoBehaviour {

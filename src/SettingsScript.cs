@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using LoaderSlicica;
+using static LoaderSlicica;
 
 public class SettingsScript : MonoBehaviour {
 

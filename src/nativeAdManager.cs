@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.IO;
 using UnityEngine.UI;
-using LoaderSlicica;
+using static LoaderSlicica;
 
 /// <summary>
 /// Holds the text and icon paths for the native ad slots as statics, shared by the gallery and game
