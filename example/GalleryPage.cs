@@ -183,9 +183,10 @@ public static class GalleryPage
         GameObject firstTime = Novi("InternetDialogFirstTime", Novi("FirstTimeInternetCanvas", null).transform);
         firstTime.SetActive(false);
         InternetDialogFirtsTime firstTimeDialog = firstTime.AddComponent<InternetDialogFirtsTime>();
+        // The message is tapped to try again; "trying again" shows with the loader.
         firstTimeDialog.loader = Slika("FirstTimeLoader", firstTime.transform);
-        firstTimeDialog.noInternetText = Tekst("FirstTimeText", firstTime.transform, 50).gameObject;
-        firstTimeDialog.tryAgainButton = DugmeSaTekstom("TryAgainButton", firstTime.transform, firstTimeDialog.ClickedOnTryAgainButton, 22);
+        firstTimeDialog.noInternetText = DugmeSaTekstom("FirstTimeText", firstTime.transform, firstTimeDialog.ClickedOnTryAgainButton, 50);
+        firstTimeDialog.tryAgainButton = Tekst("TryingAgainText", firstTime.transform, 22).gameObject;
         firstTimeDialog.connectButton = DugmeSaTekstom("ConnectButton", firstTime.transform, firstTimeDialog.ClickedOnConnectButton, 23);
 
         DialogController dialogs = Novi("DialogController", null).AddComponent<DialogController>();

@@ -18,6 +18,12 @@ public class GalleryScene : MonoBehaviour
     public GameObject quitDialog;
     public DialogController dialogController;
 
+    void OnEnable()
+    {
+        // The game scene hides the grid's screen (ScreenController); back here it shows again.
+        Loader.holderForPuzzleHolder.transform.GetChild(0).gameObject.SetActive(true);
+    }
+
     void Start()
     {
         // After "change number of pieces" in the game, the start menu opens for the same picture.

@@ -136,7 +136,8 @@ public class LoaderSlicica : MonoBehaviour
 
         if (usaoPrtiPutUPrvuScenu)
         {
-            for (int i = 0; i < Podesavanja.ukupan_broj_slika_za_download; i++)
+            // Sized for the saved list too, which an update may have made longer.
+            for (int i = 0; i < Mathf.Max(Podesavanja.ukupan_broj_slika_za_download, PlayerPrefs.GetInt("UkupanBrojSlika")); i++)
             {
                 // The first 6 puzzles ship with the build under Resources/Images, so they start
                 // out as downloaded. Every later slot gets empty URLs until the JSON fills them
@@ -1434,7 +1435,8 @@ public class LoaderSlicica : MonoBehaviour
 
         for (int index = 0; index < listOfPuzzles.Count; index++)
         {
-            if (listOfPuzzles[index]._largeImageDownloaded)
+            // The other loaders may be placing cells at the same time; a cell already placed is skipped.
+            if (listOfPuzzles[index]._largeImageDownloaded && !DoesImageExistInPuzzleHolder("slika" + index))
             {
                 string save_path = string.Empty;
                 if (File.Exists(Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_thumbs + "/thumb_" + index + ".jpg"))
