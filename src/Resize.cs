@@ -36,6 +36,7 @@ public class Resize : MonoBehaviour
 
         lastWidth = Screen.width;
         lastHeight = Screen.height;
+        StartCoroutine(check_for_resize());
     }
 
     IEnumerator check_for_resize()

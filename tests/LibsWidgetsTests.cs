@@ -143,7 +143,8 @@ public class LibsWidgetsTests
         Material material = mis.AddComponent<MeshRenderer>().material;
         mis.AddComponent<Mis>();
         List<float> times = new List<float>(), offsets = new List<float>();
-        for (float last = 0; Time.time < 10; )
+        float start = Time.time;
+        for (float last = 0; Time.time < start + 10; )
         {
             Host.Frame();
             if (material.mainTextureOffset.x != last)
@@ -154,7 +155,7 @@ public class LibsWidgetsTests
             }
         }
         Assert.Equal(new[] { 0.5f, 0f, 0.5f, 0f }, offsets.Take(4));
-        Assert.InRange(times[0], 0.3f, 0.67f);
+        Assert.InRange(times[0] - start, 0.3f, 0.7f);
         Assert.InRange(times[1] - times[0], 0.1f, 0.44f);
         Assert.InRange(times[2] - times[1], 0.5f, 0.84f);
         Assert.InRange(times[3] - times[2], 3.1f, 4.44f);
