@@ -66,6 +66,7 @@ public class LibsWidgetsTests
         Launch.Fresh(online: true, server: new System.Uri(server).AbsoluteUri);
         Driver.Wait(5);
         string[] first = SavedArrays.Select(k => PlayerPrefs.GetString(k)).ToArray();
+        Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
         Assert.Contains(PlayerPrefsX.GetStringArray("largeImageUrls"), u => u.EndsWith("pics/slika9.png?a=1;b=\"2\"|3"));
 
         Launch.Again(Launch.DataDir);
@@ -212,10 +213,12 @@ public class LibsWidgetsTests
         Launch.Fresh();
         BrojKomada galerija = Novi("BrojKomada", Vector3.zero).AddComponent<BrojKomada>();
         galerija.dictionary["komad0"] = Vector3.one;
-        Host.Frame();
-        SceneManager.LoadScene("03. GamePage");
-        Host.Frame();
-        Host.Frame();
+        Driver.Wait(5);
+        Driver.Tap("ContinueButton");
+        Driver.Tap("slika0");
+        Driver.Tap("Pieces16");
+        Driver.Wait(1);
+        Assert.Equal("03. GamePage", SceneManager.GetActiveScene().name);
         Assert.True(galerija != null);
         Assert.Equal(Vector3.one, galerija.dictionary["komad0"]);
 
