@@ -20,11 +20,15 @@ public static class GalleryPage
         }
         Novi("Komunikacija", null).AddComponent<Komunikacija>();
 
-        GameObject audioHolder = Novi("AudioHolder", null);
-        audioHolder.AddComponent<AudioSource>();
-        AudioScript audio = audioHolder.AddComponent<AudioScript>();
-        audio.efekti = new AudioClip[] { new AudioClip { name = "klik" } };
-        audio.backgroundMusic = new AudioClip { name = "muzika" };
+        // AudioScript keeps itself with no duplicate check, so the kept AudioHolder is built once.
+        if (GameObject.Find("AudioHolder") == null)
+        {
+            GameObject audioHolder = Novi("AudioHolder", null);
+            audioHolder.AddComponent<AudioSource>();
+            AudioScript audio = audioHolder.AddComponent<AudioScript>();
+            audio.efekti = new AudioClip[] { new AudioClip { name = "klik" } };
+            audio.backgroundMusic = new AudioClip { name = "muzika" };
+        }
 
         PodesiScenu podesi = Novi("PodesiScenu", null).AddComponent<PodesiScenu>();
 
@@ -254,7 +258,8 @@ public static class GalleryPage
         lokalizacija = null;
     }
 
-    static GameObject Novi(string name, Transform parent)
+    // Shared by the scene builders.
+    internal static GameObject Novi(string name, Transform parent)
     {
         GameObject go = new GameObject(name);
         if (parent != null)

@@ -3,6 +3,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static GalleryPage;
 
 public static class GamePage
 {
@@ -119,16 +120,6 @@ public static class GamePage
         Dugme("ResetYesButton", resetDialog.transform, reset.ClickedOnYesButton);
         Dugme("ResetNoButton", resetDialog.transform, reset.ClickedOnNoButton);
         resetDialog.SetActive(false);
-    }
-
-    static GameObject Novi(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent);
-        }
-        return go;
     }
 
     static GameObject Dugme(string name, Transform parent, UnityAction handler)

@@ -3,6 +3,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static GalleryPage;
 
 public static class ShareScreen
 {
@@ -52,16 +53,6 @@ public static class ShareScreen
         Novi("InstallTextOutline", install.transform);
         Novi("InstallText", install.transform).AddComponent<Text>();
         Dugme("TapToContinueButton", native.transform, container.ClickedOnTapToContinue);
-    }
-
-    static GameObject Novi(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent);
-        }
-        return go;
     }
 
     // A pressed button dims the Image on its child 0.

@@ -52,11 +52,6 @@ public class PodesiScenu : MonoBehaviour
             muzikaPokrenuta = true;
             audioSrc.PlayBackGroundMusic(true);
         }
-        // The game scene hid the kept gallery canvas (ScreenController); back in the gallery it shows.
-        if (scene == "02. GalleryPage")
-        {
-            Loader.holderForPuzzleHolder.transform.GetChild(0).gameObject.SetActive(true);
-        }
     }
 
     public void KliknutoNaReset()

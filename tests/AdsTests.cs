@@ -29,6 +29,21 @@ public class AdsTests
         Launch.Fresh(online: true);
         Driver.Wait(5);
         Host("NativeAdType", "INSTALL_AD");
+        // The first screen's native interstitial: tap to continue shows the grid.
+        Host("PodesiAdTitle", "4_Big Ad");
+        Host("UcitanNativeAd4", "ima");
+        Host("ShowNative", "prviEkran");
+        Assert.Equal("Big Ad", Tekst("AdHeader4"));
+        Sprite slika = GameObject.Find("AdHeader4").transform.parent.GetChild(3).GetComponent<Image>().sprite;
+        Assert.Equal((1024, 500), (slika.texture.width, slika.texture.height));
+        Driver.Tap("AdHeader4");
+        Assert.Contains("OtvoriNativeAdAndroidStudio(poz4)", Android.Activity.Calls);
+        Assert.NotNull(GameObject.Find("DownloadScreen"));
+        Driver.Tap("TapToContinue");
+        Assert.Null(GameObject.Find("NativeInterstitial"));
+        Assert.Contains("CloseNative()", Android.Activity.Calls);
+        Assert.Null(GameObject.Find("DownloadScreen"));
+
         Host("PodesiAdTitle", "2_Puzzle Quest");
         Host("PodesiAdDecription", "2_Match the pieces");
         Host("PodesiCallToAction", "2_Get it");
@@ -47,20 +62,6 @@ public class AdsTests
         Driver.Tap("AdContent0");
         Assert.Contains("OtvoriNativeAdAndroidStudio(poz2)", Android.Activity.Calls);
         Assert.Contains("OtvoriNativeAdAndroidStudio(" + Podesavanja.FreeJigsawPuzzlesLink + ")", Android.Activity.Calls);
-
-        Host("PodesiAdTitle", "4_Big Ad");
-        Host("UcitanNativeAd4", "ima");
-        Host("ShowNative", "prviEkran");
-        Assert.Equal("Big Ad", Tekst("AdHeader4"));
-        Sprite slika = GameObject.Find("AdHeader4").transform.parent.GetChild(3).GetComponent<Image>().sprite;
-        Assert.Equal((1024, 500), (slika.texture.width, slika.texture.height));
-        Driver.Tap("AdHeader4");
-        Assert.Contains("OtvoriNativeAdAndroidStudio(poz4)", Android.Activity.Calls);
-        Assert.NotNull(GameObject.Find("DownloadScreen"));
-        Driver.Tap("TapToContinue");
-        Assert.Null(GameObject.Find("NativeInterstitial"));
-        Assert.Contains("CloseNative()", Android.Activity.Calls);
-        Assert.Null(GameObject.Find("DownloadScreen"));
     }
 
     [Fact]

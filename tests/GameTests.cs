@@ -18,11 +18,8 @@ public class GameTests
     {
         Launch.Fresh(online);
         Driver.Wait(5);
-        // Online, Continue shows an interstitial; without it the share screen's is the first.
-        if (!online)
-        {
-            Driver.Tap("ContinueButton");
-        }
+        // Online, Continue shows an interstitial first.
+        Driver.Tap("ContinueButton");
         Driver.Tap("slika0");
         Random.InitState(seed);
         Driver.Tap("Pieces" + pieces);
@@ -233,6 +230,8 @@ public class GameTests
     {
         OpenGame(online: true);
         Finish();
+        // The Continue interstitial closed over a minute ago.
+        Host.SetField(Komunikacija._instance, "timeWhenLastInterstitialWasClosed", System.DateTime.Now.AddMinutes(-1));
         Driver.Tap("SetAsWallpaperButton");
         Driver.Wait(0.2f);
         string[] calls = Activity.Calls.ToArray();
@@ -258,7 +257,7 @@ public class GameTests
         // First next press: the interstitial closed under 60 s ago is skipped, the next picture opens.
         Driver.Tap("NextGameButton");
         Driver.Wait(0.5f);
-        Assert.Single(Activity.Calls, c => c.StartsWith("Reklame"));
+        Assert.Single(Activity.Calls.Skip(reklama), c => c.StartsWith("Reklame"));
         Assert.Equal("1", PlayerPrefs.GetString("NazivSlike"));
         Assert.Equal("slika1", GameObject.Find("PuzzleImage").GetComponent<Image>().sprite.name);
 

@@ -61,6 +61,7 @@ namespace UnityEngine
         byte[] data;
         long code;
         bool netError;
+        double started = Engine.now;
 
         public WWW(string url)
         {
@@ -70,8 +71,9 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
+        // Fetched at once, but done only from the next frame on, as a real request is.
+        public bool isDone { get { return Engine.now > started; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public byte[] bytes { get { return data; } }
         public string text { get { return WebFetch.Text(data); } }
 
@@ -90,7 +92,7 @@ namespace UnityEngine
             tex.LoadImage(data);
         }
 
-        public override bool keepWaiting { get { return false; } }
+        public override bool keepWaiting { get { return !isDone; } }
 
         public void Dispose() { }
     }
