@@ -32,11 +32,7 @@ public static class GalleryPage
 
         PodesiScenu podesi = Novi("PodesiScenu", null).AddComponent<PodesiScenu>();
 
-        GameObject kamera = Novi("Main Camera", null);
-        kamera.tag = "MainCamera";
-        kamera.transform.position = new Vector3(0, 0, -10);
-        Camera camera = kamera.AddComponent<Camera>();
-        camera.orthographic = true;
+        Camera camera = Kamera();
 
         lokalizacija = Novi("Localization", null).AddComponent<xmlParser>();
         lokalizacija.texts = new xmlParser.TextElementList();
@@ -267,6 +263,17 @@ public static class GalleryPage
             go.transform.SetParent(parent);
         }
         return go;
+    }
+
+    // The scene's orthographic Main Camera.
+    internal static Camera Kamera()
+    {
+        GameObject kamera = Novi("Main Camera", null);
+        kamera.tag = "MainCamera";
+        kamera.transform.position = new Vector3(0, 0, -10);
+        Camera camera = kamera.AddComponent<Camera>();
+        camera.orthographic = true;
+        return camera;
     }
 
     static GameObject Slika(string name, Transform parent)

@@ -11,11 +11,7 @@ public static class GamePage
     {
         PodesiScenu podesi = Novi("PodesiScenu", null).AddComponent<PodesiScenu>();
 
-        GameObject kamera = Novi("Main Camera", null);
-        kamera.tag = "MainCamera";
-        kamera.transform.position = new Vector3(0, 0, -10);
-        Camera camera = kamera.AddComponent<Camera>();
-        camera.orthographic = true;
+        Camera camera = Kamera();
         camera.orthographicSize = 10;
 
         // Each edge is shaped as the top side of a piece: the triangle from the centre to the side,

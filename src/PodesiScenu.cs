@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static LoaderSlicica;
@@ -66,19 +65,10 @@ public class PodesiScenu : MonoBehaviour
         SceneManager.LoadScene("02. GalleryPage");
     }
 
-    /// <summary>
-    /// Hands the picture's file to the activity; a bundled picture has no file yet, so it is written
-    /// first from Resources.
-    /// </summary>
+    // Hands the picture's file to the activity (the loader writes the bundled pictures' files too).
     public void KliknutoNaSetAsWallpaper()
     {
-        string indexSlike = PlayerPrefs.GetString("NazivSlike", "1");
-        string putanja = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_slike + "/pic_" + indexSlike + ".jpg";
-        if (!File.Exists(putanja))
-        {
-            Texture2D slika = (Texture2D)Resources.Load("Images/slika" + indexSlike);
-            File.WriteAllBytes(putanja, slika.EncodeToJPG());
-        }
+        string putanja = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_slike + "/pic_" + PlayerPrefs.GetString("NazivSlike", "1") + ".jpg";
         communication.SetAsWallpaperUnity(putanja);
     }
 }

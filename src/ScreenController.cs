@@ -82,9 +82,8 @@ public class ScreenController : MonoBehaviour
         {
             if (PodesiScenu.instanca.cornersActive)
             {
-                // It counts
-                // "PuzzlePieceParent" objects but indexes the "PuzzlePiece" array, so the two tags
-                // must have matching counts.
+                // It counts "PuzzlePieceParent" objects but indexes the "PuzzlePiece" array, so the
+                // two tags must have matching counts.
                 for (int i = GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length - 1; i >= 0; i--)
                 {
                     // Pieces whose name is not in ivica are hidden; only pieces that still have a

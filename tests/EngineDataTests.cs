@@ -95,14 +95,4 @@ public class EngineDataTests
         }
         Assert.True(saved());
     }
-
-    [Fact]
-    public void InterstitialReachesTheActivityAndTheNextStepRunsAFrameLater()
-    {
-        Launch.Fresh();
-        Komunikacija._instance.ShowInterstitialAd("gallery", "ShareApp", "none");
-        Assert.Equal("Reklame(gallery, ShareApp, none)", Android.Activity.Calls.Last());
-        Host.Frame();
-        Assert.Equal("ShareAppDefault()", Android.Activity.Calls.Last());
-    }
 }

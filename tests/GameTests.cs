@@ -277,27 +277,19 @@ public class GameTests
     public void RateDialogIsShownOnceAndNeverAfterRated()
     {
         OpenGame(online: true);
-        PlayerPrefsX.SetBool("Rated", true);
-        for (int i = 0; i < 2; i++)
+        foreach (string kljuc in new[] { "Rated", "RatedDialogShown" })
         {
-            Finish();
-            Driver.Tap("NextGameButton");
-            Assert.Null(GameObject.Find("RateDialog"));
-            Driver.Wait(0.5f);
-            Driver.Tap("Pieces16");
-            Driver.Wait(0.5f);
-        }
-
-        PlayerPrefs.DeleteKey("Rated");
-        PlayerPrefsX.SetBool("RatedDialogShown", true);
-        for (int i = 0; i < 2; i++)
-        {
-            Finish();
-            Driver.Tap("NextGameButton");
-            Assert.Null(GameObject.Find("RateDialog"));
-            Driver.Wait(0.5f);
-            Driver.Tap("Pieces16");
-            Driver.Wait(0.5f);
+            PlayerPrefs.DeleteKey("Rated");
+            PlayerPrefsX.SetBool(kljuc, true);
+            for (int i = 0; i < 2; i++)
+            {
+                Finish();
+                Driver.Tap("NextGameButton");
+                Assert.Null(GameObject.Find("RateDialog"));
+                Driver.Wait(0.5f);
+                Driver.Tap("Pieces16");
+                Driver.Wait(0.5f);
+            }
         }
     }
 

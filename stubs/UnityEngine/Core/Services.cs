@@ -20,10 +20,7 @@ namespace UnityEngine
         public static void Log(object message) { Write(message); }
         public static void LogWarning(object message) { Write(message); }
         public static void LogError(object message) { Write(message); }
-        public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public enum KeyCode
     {
@@ -130,15 +127,12 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
         public Vector3 origin { get; }
         public Vector3 direction { get; }
-        public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider is null ? null : collider.transform; } }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public class Collider : Component
@@ -148,7 +142,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
 
@@ -166,7 +159,7 @@ namespace UnityEngine
                 if (!b.enabled) continue;
                 Transform t = b.transform;
                 Vector3 o = t.InverseTransformPoint(ray.origin), d = t.InverseTransformPoint(ray.origin + ray.direction) - o;
-                Vector3 min = b.center - b.size * 0.5f, max = b.center + b.size * 0.5f;
+                Vector3 min = b.size * -0.5f, max = b.size * 0.5f;
                 float t0 = 0, t1 = best;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
@@ -180,7 +173,7 @@ namespace UnityEngine
                 }
                 if (miss || t0 > best) continue;
                 best = t0;
-                hitInfo = new RaycastHit { collider = b, point = ray.GetPoint(t0), distance = t0 };
+                hitInfo = new RaycastHit { collider = b };
             }
             return hitInfo.collider is not null;
         }
@@ -193,9 +186,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal Vector3 ls = Vector3.one;
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
-        public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
         public Vector3 position
         {
@@ -80,26 +79,13 @@ namespace UnityEngine
             Engine.Refresh(go);
         }
 
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform found = null;
-                foreach (Transform c in t._children) if (c.go.name == part) { found = c; break; }
-                if (found is null) return null;
-                t = found;
-            }
-            return t;
-        }
-
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
     }
 
     public class RectTransform : Transform
     {
+        // Anchors and pivot are always at the centre here (no script sets them).
         public Vector2 sizeDelta;
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -108,33 +94,24 @@ namespace UnityEngine
         }
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
+            get { return anchoredPosition - sizeDelta * 0.5f; }
             set
             {
                 Vector2 d = value - offsetMin;
                 sizeDelta -= d;
-                anchoredPosition += Vector2.Scale(d, Vector2.one - pivot);
+                anchoredPosition += d * 0.5f;
             }
         }
         public Vector2 offsetMax
         {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
+            get { return anchoredPosition + sizeDelta * 0.5f; }
             set
             {
                 Vector2 d = value - offsetMax;
                 sizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, pivot);
+                anchoredPosition += d * 0.5f;
             }
         }
-        public Rect rect
-        {
-            get
-            {
-                Vector2 size = sizeDelta;
-                RectTransform p = _parent as RectTransform;
-                if (p is not null) size += Vector2.Scale(p.rect.size, anchorMax - anchorMin);
-                return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
-            }
-        }
+        public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 }

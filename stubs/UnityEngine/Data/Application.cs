@@ -163,11 +163,5 @@ namespace UnityEngine
                 Save();
             }
         }
-
-        public static void DeleteAll()
-        {
-            prefs.Clear();
-            Save();
-        }
     }
 }

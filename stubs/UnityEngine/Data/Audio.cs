@@ -9,15 +9,12 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool isPlaying { get { return playing; } }
         // not in Unity: the clip of the last PlayOneShot, for tests
         public AudioClip lastOneShot { get; private set; }
 
         public void Play() { playing = clip != null; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {

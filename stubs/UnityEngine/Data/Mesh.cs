@@ -7,12 +7,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
+        public Material(Shader shader) { }
 
-        public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
     }
@@ -70,7 +66,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
-        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
@@ -84,37 +79,22 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool m_Enabled = true;
-        Material[] m_Materials = new Material[0];
+        Material m_Material;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-        public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set
-            {
-                if (m_Materials.Length == 0)
-                {
-                    m_Materials = new Material[1];
-                }
-                m_Materials[0] = value;
-            }
-        }
 
         // the scene's material is shared, not copied per renderer
         public Material material
         {
             get
             {
-                if (sharedMaterial == null)
+                if (m_Material == null)
                 {
-                    sharedMaterial = new Material((Shader)null);
+                    m_Material = new Material((Shader)null);
                 }
-                return sharedMaterial;
+                return m_Material;
             }
-            set { sharedMaterial = value; }
+            set { m_Material = value; }
         }
     }
 

@@ -9,20 +9,12 @@ namespace UnityEngine
     {
         byte[] data;
 
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
         }
 
         public string text { get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
 
         public override string ToString()
         {
@@ -45,7 +37,7 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string name = Path.GetFileName(path);

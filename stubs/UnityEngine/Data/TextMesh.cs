@@ -1,14 +1,8 @@
-// Stands in for Unity's fonts and non-UI texts (Font, TextMesh, GUIText, FontStyle, TextAnchor).
+// Stands in for Unity's fonts and non-UI texts (Font, TextMesh, GUIText).
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class Font : Object
     {
-        public Font() { }
-
         public Font(string name)
         {
             this.name = name;

@@ -1,19 +1,7 @@
 // Stands in for Unity's UI (UnityEngine.UI): graphics with their mesh effects, texts, images, buttons, scroll views, layout.
 using System;
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 using UnityEngine.Events;
-
-namespace UnityEngine.EventSystems
-{
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive()
-        {
-            return enabled && gameObject != null && gameObject.activeInHierarchy;
-        }
-    }
-}
 
 namespace UnityEngine
 {
@@ -21,9 +9,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
-
-        public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255) };
     }
 
     public class TextGenerator
@@ -48,8 +33,6 @@ namespace UnityEngine.UI
     {
         List<UIVertex> verts = new List<UIVertex>();
         List<int> indices = new List<int>();
-
-        public int currentVertCount { get { return verts.Count; } }
 
         public void Clear()
         {
@@ -91,21 +74,25 @@ namespace UnityEngine.UI
         public void Dispose() { }
     }
 
-    public abstract class BaseMeshEffect : UIBehaviour
+    public abstract class BaseMeshEffect : MonoBehaviour
     {
         protected Graphic graphic { get { return GetComponent<Graphic>(); } }
+
+        public bool IsActive()
+        {
+            return enabled && gameObject != null && gameObject.activeInHierarchy;
+        }
 
         public abstract void ModifyMesh(VertexHelper vh);
     }
 
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         Color m_Color = Color.white;
         Material m_Material;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
         public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         // rebuilds the mesh at once: the graphic's quad, then every mesh effect on the object
@@ -128,13 +115,11 @@ namespace UnityEngine.UI
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
             Rect r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 0, 0);
-            UIVertex v = UIVertex.simpleVert;
-            v.color = color;
+            UIVertex v = new UIVertex { color = color };
             float[] xs = { r.x, r.x, r.x + r.width, r.x + r.width }, ys = { r.y, r.y + r.height, r.y + r.height, r.y };
             for (int i = 0; i < 4; i++)
             {
                 v.position = new Vector3(xs[i], ys[i], 0);
-                v.uv0 = new Vector2(i < 2 ? 0 : 1, i == 1 || i == 2 ? 1 : 0);
                 vh.AddVert(v);
             }
             vh.AddTriangle(0, 1, 2);
@@ -142,9 +127,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         string m_Text = "";
         TextGenerator generator = new TextGenerator();
@@ -152,8 +135,6 @@ namespace UnityEngine.UI
         public string text { get { return m_Text; } set { m_Text = value ?? ""; SetVerticesDirty(); } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
         public bool resizeTextForBestFit { get; set; }
         public int resizeTextMinSize { get; set; } = 10;
         public int resizeTextMaxSize { get; set; } = 40;
@@ -192,18 +173,18 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         public bool preserveAspect { get; set; }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
@@ -228,16 +209,14 @@ namespace UnityEngine.UI
         public float value { get { return m_Value; } set { m_Value = Math.Clamp(value, 0f, Math.Max(0f, m_Max)); } }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         public RectTransform content { get; set; }
     }
 
-    public abstract class LayoutGroup : UIBehaviour
+    public class GridLayoutGroup : MonoBehaviour
     {
         RectOffset m_Padding = new RectOffset();
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
     }
-
-    public class GridLayoutGroup : LayoutGroup { }
 }

@@ -13,10 +13,9 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         // returns the error text (null on success); networkError is set when nothing answered
-        internal static string Get(string url, Dictionary<string, string> headers, out byte[] data, out long code, out bool networkError)
+        internal static string Get(string url, Dictionary<string, string> headers, out byte[] data, out bool networkError)
         {
             data = new byte[0];
-            code = 0;
             networkError = false;
             try
             {
@@ -39,8 +38,7 @@ namespace UnityEngine
                 {
                     resp.Content.ReadAsStream().CopyTo(ms);
                     data = ms.ToArray();
-                    code = (long)resp.StatusCode;
-                    return resp.IsSuccessStatusCode ? null : code + " " + resp.ReasonPhrase;
+                    return resp.IsSuccessStatusCode ? null : (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }
             catch (Exception e)
@@ -56,36 +54,22 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         byte[] data;
-        long code;
-        bool netError;
         double started = Engine.now;
 
         public WWW(string url)
         {
-            this.url = url;
-            error = WebFetch.Get(url, null, out data, out code, out netError);
+            bool netError;
+            error = WebFetch.Get(url, null, out data, out netError);
         }
 
-        public string url { get; private set; }
         public string error { get; private set; }
         // Fetched at once, but done only from the next frame on, as a real request is.
         public bool isDone { get { return Engine.now > started; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public byte[] bytes { get { return data; } }
         public string text { get { return WebFetch.Text(data); } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D tex = new Texture2D(2, 2);
-                tex.LoadImage(data);
-                return tex;
-            }
-        }
 
         public void LoadImageIntoTexture(Texture2D tex)
         {
@@ -93,8 +77,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !isDone; } }
-
-        public void Dispose() { }
     }
 }
 
@@ -103,36 +85,22 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal byte[] bytes = new byte[0];
-        public byte[] data { get { return bytes; } }
         public string text { get { return WebFetch.Text(bytes); } }
     }
-
-    public class DownloadHandlerBuffer : DownloadHandler { }
 
     public class UnityWebRequest : IDisposable
     {
         Dictionary<string, string> headers = new Dictionary<string, string>();
-
-        public UnityWebRequest(string url, string method)
-        {
-            this.url = url;
-            this.method = method;
-            downloadHandler = new DownloadHandlerBuffer();
-        }
+        string url;
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest(uri, "GET");
+            return new UnityWebRequest { url = uri };
         }
 
-        public string url { get; set; }
-        public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
-        public long responseCode { get; private set; }
-        public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -141,22 +109,11 @@ namespace UnityEngine.Networking
 
         public AsyncOperation Send()
         {
-            return SendWebRequest();
-        }
-
-        public AsyncOperation SendWebRequest()
-        {
             byte[] data;
-            long code;
             bool netError;
-            error = WebFetch.Get(url, headers, out data, out code, out netError);
-            responseCode = code;
+            error = WebFetch.Get(url, headers, out data, out netError);
             isNetworkError = netError;
-            if (downloadHandler != null)
-            {
-                downloadHandler.bytes = data;
-            }
-            isDone = true;
+            downloadHandler.bytes = data;
             AsyncOperation op = new AsyncOperation();
             op.isDone = true;
             return op;
