@@ -186,11 +186,12 @@ public class GameTests
         Driver.Tap("BannerCallToAction");
         Assert.Contains("OtvoriNativeAdAndroidStudio(" + Podesavanja.FreeJigsawPuzzlesLink + ")", Activity.Calls);
 
+        Driver.HostMessage("NativeAdType", "INSTALL_AD");
         Driver.HostMessage("PodesiAdTitle", "5_Banner title");
         Driver.HostMessage("UcitanNativeAd5", "imaNativeBanner");
         PodesiScenu.instanca.KliknutoNaReset();
         Driver.Wait(0.2f);
-        Assert.Equal(nativeAdManager.adtitle5, GameObject.Find("BannerHeadline").GetComponent<Text>().text);
+        Assert.Equal("Banner title", GameObject.Find("BannerHeadline").GetComponent<Text>().text);
         Assert.NotNull(GameObject.Find("BannerImage").GetComponent<RawImage>().texture);
         Assert.Contains(Activity.Calls, c => c.Contains("nt_banner_gp_imp"));
     }
