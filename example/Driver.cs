@@ -8,7 +8,8 @@ using UnityEngine.UI;
 
 public static class Driver
 {
-    public static void Start(string dataDir, string serverUrl = null, int width = 720, int height = 1280)
+    // net: what the activity reports at start; WIFI by default with a server, else NEMA.
+    public static void Start(string dataDir, string serverUrl = null, int width = 720, int height = 1280, string net = null)
     {
         Screen.SetSize(width, height);
         Application.persistentDataPath = dataDir;
@@ -16,8 +17,8 @@ public static class Driver
         {
             Podesavanja.linkZaJson = serverUrl + "/slike.json";
             Podesavanja.requestUrl = serverUrl + "/flurry.json";
-            Android.Activity.NetStatus = "WIFI";
         }
+        Android.Activity.NetStatus = net ?? (serverUrl != null ? "WIFI" : "NEMA");
         Host.RegisterScene("02. GalleryPage", GalleryPage.Build);
         Host.RegisterScene("03. GamePage", GamePage.Build);
         Host.RegisterScene("04. ShareScreen", ShareScreen.Build);

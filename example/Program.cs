@@ -7,11 +7,12 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string server = null, data = Path.Combine(Directory.GetCurrentDirectory(), "data");
+        string server = null, net = null, data = Path.Combine(Directory.GetCurrentDirectory(), "data");
         int width = 720, height = 1280;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--server") server = args[i + 1].TrimEnd('/');
+            else if (args[i] == "--net") net = args[i + 1];
             else if (args[i] == "--data") data = Path.GetFullPath(args[i + 1]);
             else if (args[i] == "--screen")
             {
@@ -19,9 +20,9 @@ public static class Program
                 width = int.Parse(wh[0]);
                 height = int.Parse(wh[1]);
             }
-            else { Console.Error.WriteLine("usage: [--server URL] [--data DIR] [--screen WxH]"); return 1; }
+            else { Console.Error.WriteLine("usage: [--server URL] [--net STATUS] [--data DIR] [--screen WxH]"); return 1; }
         }
-        Driver.Start(data, server, width, height);
+        Driver.Start(data, server, width, height, net);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -49,7 +49,6 @@ public static class ShareScreen
         Novi("NativeAdBadge", content.transform);
         Novi("NativeInfo", content.transform);
         GameObject install = Dugme("InstallButton", native.transform, container.ClickedOnInstall);
-        Novi("InstallTextShadow", install.transform);
         Novi("InstallTextOutline", install.transform);
         Novi("InstallText", install.transform).AddComponent<Text>();
         Dugme("TapToContinueButton", native.transform, container.ClickedOnTapToContinue);

@@ -478,16 +478,20 @@ public class Komunikacija : MonoBehaviour {
         if (arg == "imaNativeBanner")
         {
             nativeAdManager._instanca.hasNativeAdBanner = true;
+            nativeAdManager._instanca.hasRegularBanner = false;
         }
         else if (arg == "nemaNativeBanner")
         {
             // No ad: the native banner slot shows the sister-app promo.
             nativeAdManager._instanca.hasNativeAdBanner = true;
+            nativeAdManager._instanca.hasRegularBanner = false;
         }
         else if(arg == "imaRegularBanner"){
               nativeAdManager._instanca.hasRegularBanner = true;
+              nativeAdManager._instanca.hasNativeAdBanner = false;
         }else if(arg == "nema"){
             nativeAdManager._instanca.hasRegularBanner = false;
+            nativeAdManager._instanca.hasNativeAdBanner = false;
         }
 
            // bannerType keeps the raw string even when it matches none of the four known values.

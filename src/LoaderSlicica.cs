@@ -407,6 +407,13 @@ public class LoaderSlicica : MonoBehaviour
             PlayerPrefs.SetInt("UkupanBrojSlika", Podesavanja.ukupan_broj_slika_za_download);
             PlayerPrefs.Save();
 
+            // A first catalog larger than the list gets empty slots for its extra pictures, as
+            // Awake gives the slots past the bundled ones. An update adds its own in DownloadNewImages.
+            while (!PlayerPrefs.HasKey("creditsText") && listOfPuzzles.Count < Podesavanja.ukupan_broj_slika_za_download)
+            {
+                listOfPuzzles.Add(new PuzzleObject(listOfPuzzles.Count, string.Empty, string.Empty, false, false, false));
+            }
+
             string credits = string.Empty;
 
             Debug.Log("LISTA NIJE PRAZNA");
@@ -1044,9 +1051,9 @@ public class LoaderSlicica : MonoBehaviour
     }
 
     /// <summary>
-    /// For puzzles whose full image is cached, only the flags and the finished state are restored,
-    /// and the files are rebuilt from Resources if they are missing. All other entries take the
-    /// saved URLs as well.
+    /// Every entry takes its saved id, URLs and finished state. For puzzles whose full image is
+    /// cached, both flags are set and the files are rebuilt from Resources if they are missing;
+    /// the others take the saved flags.
     /// </summary>
     private void LoadOnlyDownloadedFromPlayerPrefs()
     {
@@ -1069,6 +1076,9 @@ public class LoaderSlicica : MonoBehaviour
                 if (largeImageDownloadedStatus[i])
                 {
                     Debug.Log(i);
+                    listOfPuzzles[i]._puzzleId = indexArray[i];
+                    listOfPuzzles[i]._smallImageURL = smallImgUrlArray[i];
+                    listOfPuzzles[i]._largeImageURL = largeImgUrlArray[i];
                     listOfPuzzles[i]._largeImageDownloaded = true;
                     listOfPuzzles[i]._smallImageDownloaded = true;
                     listOfPuzzles[i]._puzzleFinished = finishedPuzzles[i];

@@ -50,8 +50,8 @@ public class SetUpBoxField : MonoBehaviour
                     _naviveAd.transform.GetChild(2).gameObject.AddComponent<Button>();
                 }
                 _naviveAd.transform.GetChild(2).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                // Listeners are added on every OnEnable and never removed, so each re-enable adds
-                // another call per click.
+                // Each listener is removed before it is added, so a re-enable keeps one call per click.
+                _naviveAd.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.RemoveListener(ClikcedOnInfoButton);
                 _naviveAd.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.AddListener(ClikcedOnInfoButton);
 
                 //Ad image dugme
@@ -62,6 +62,7 @@ public class SetUpBoxField : MonoBehaviour
                 // Children are renamed so they can later be told apart by name.
                 _naviveAd.transform.GetChild(3).gameObject.name = "AdImage0";
                 _naviveAd.transform.GetChild(3).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                _naviveAd.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeOne);
                 _naviveAd.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeOne);
 
                 //Ad install dugme
@@ -71,6 +72,7 @@ public class SetUpBoxField : MonoBehaviour
                 }
                 _naviveAd.transform.GetChild(4).gameObject.name = "InstallButton0";
                 _naviveAd.transform.GetChild(4).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                _naviveAd.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeOne);
                 _naviveAd.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeOne);
 
                 //Ad header dugme
@@ -80,6 +82,7 @@ public class SetUpBoxField : MonoBehaviour
                 }
                 _naviveAd.transform.GetChild(5).gameObject.name = "AdHeader0";
                 _naviveAd.transform.GetChild(5).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                _naviveAd.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeOne);
                 _naviveAd.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeOne);
 
                 //Ad content dugme
@@ -89,6 +92,7 @@ public class SetUpBoxField : MonoBehaviour
                 }
                 _naviveAd.transform.GetChild(6).gameObject.name = "AdContent0";
                 _naviveAd.transform.GetChild(6).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                _naviveAd.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeOne);
                 _naviveAd.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeOne);
             }
         }

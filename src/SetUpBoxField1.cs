@@ -55,6 +55,7 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 // No transition, so pressing gives no tint or sprite swap on the ad parts.
                 tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.RemoveListener(ClikcedOnInfoButton);
                 tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.AddListener(ClikcedOnInfoButton);
 
 
@@ -67,6 +68,7 @@ public class SetUpBoxField1 : MonoBehaviour {
                 // share names.
                 tmpGameObject.transform.GetChild(3).gameObject.name = "AdImage1";
                 tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeTwo);
                 tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeTwo);
 
 
@@ -76,6 +78,7 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(4).gameObject.name = "InstallButton1";
                 tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeTwo);
                 tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeTwo);
 
 
@@ -86,6 +89,7 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(5).gameObject.name = "AdHeader1";
                 tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeTwo);
                 tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeTwo);
 
 
@@ -96,6 +100,7 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(6).gameObject.name = "AdContent1";
                 tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeTwo);
                 tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeTwo);
             }
 

@@ -52,6 +52,7 @@ public class SetUpBoxField2 : MonoBehaviour {
 
                 // No transition, so presses produce no visual state change.
                 tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.RemoveListener(ClikcedOnInfoButton);
                 tmpGameObject.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.AddListener(ClikcedOnInfoButton);
 
 
@@ -63,6 +64,7 @@ public class SetUpBoxField2 : MonoBehaviour {
                 // The suffix 2 keeps these names distinct from the first box's children.
                 tmpGameObject.transform.GetChild(3).gameObject.name = "AdImage2";
                 tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeThree);
                 tmpGameObject.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeThree);
 
 
@@ -72,6 +74,7 @@ public class SetUpBoxField2 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(4).gameObject.name = "InstallButton2";
                 tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeThree);
                 tmpGameObject.transform.GetChild(4).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeThree);
 
 
@@ -82,6 +85,7 @@ public class SetUpBoxField2 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(5).gameObject.name = "AdHeader2";
                 tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeThree);
                 tmpGameObject.transform.GetChild(5).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeThree);
 
 
@@ -92,6 +96,7 @@ public class SetUpBoxField2 : MonoBehaviour {
 
                 tmpGameObject.transform.GetChild(6).gameObject.name = "AdContent2";
                 tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+                tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.RemoveListener(ClickedOnNativeThree);
                 tmpGameObject.transform.GetChild(6).gameObject.GetComponent<Button>().onClick.AddListener(ClickedOnNativeThree);
             }
 

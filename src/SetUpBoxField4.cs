@@ -60,8 +60,9 @@ public class SetUpBoxField4 : MonoBehaviour {
 				// Transition None keeps the ad art unchanged on press.
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (5).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
-				// AddListener is not cleared, so every OnEnable adds another listener and one
-				// click then fires the handler once per enable.
+				// Each listener is removed before it is added, so one click fires the handler once.
+				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (5).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClikcedOnInfoButton);
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (5).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClikcedOnInfoButton);
 
@@ -77,6 +78,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
@@ -91,6 +94,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
@@ -102,6 +107,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				GalleryCanvas.transform.GetChild (0).GetChild (1).gameObject.name = "InstallButton4";
 				GalleryCanvas.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
+				GalleryCanvas.transform.GetChild (0).GetChild (1).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
 				GalleryCanvas.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
@@ -117,6 +124,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (0).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (0).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (0).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
@@ -128,6 +137,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).gameObject.name = "AdContent2";
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
+				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
 				GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
@@ -163,6 +174,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (5).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				canvasCheck.transform.GetChild (0).GetChild (5).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClikcedOnInfoButton);
+				canvasCheck.transform.GetChild (0).GetChild (5).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClikcedOnInfoButton);
 
 
@@ -174,6 +187,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (2).gameObject.name = "GameLogo4";
 				canvasCheck.transform.GetChild (0).GetChild (2).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
+				canvasCheck.transform.GetChild (0).GetChild (2).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
 				canvasCheck.transform.GetChild (0).GetChild (2).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
@@ -187,6 +202,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (3).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				canvasCheck.transform.GetChild (0).GetChild (3).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				canvasCheck.transform.GetChild (0).GetChild (3).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
@@ -199,6 +216,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 				if (canvasCheck.transform.GetChild (0).GetChild (0).gameObject
@@ -210,11 +229,13 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (0).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
 				canvasCheck.transform.GetChild (0).GetChild (0).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
+				canvasCheck.transform.GetChild (0).GetChild (0).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
 				// Child 1 of the ad block is handled twice, and the second pass renames it, so its
-				// final name is "AdContent2" and it carries two listeners.
+				// final name is "AdContent2"; it keeps one listener.
 				if (canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> () == null) {
 					canvasCheck.transform.GetChild (0).GetChild (1).gameObject
@@ -223,6 +244,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 				canvasCheck.transform.GetChild (0).GetChild (1).gameObject.name = "AdContent2";
 				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
+				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
 				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 

@@ -65,6 +65,28 @@ public class AdsTests
     }
 
     [Fact]
+    public void OneTapOpensTheAdOnceAlsoAfterARoundTripAndOnTheInterstitialsSecondShowing()
+    {
+        Launch.Fresh(online: true);
+        Driver.Wait(5);
+        Host("UcitanNativeAd4", "ima");
+        Host("ShowNative", "prviEkran");
+        Driver.Tap("TapToContinue");
+        Host("ShowNative", "prviEkran");
+        Driver.Tap("AdHeader4");
+        Driver.Tap("TapToContinue");
+        Driver.Tap("slika0");
+        Driver.Tap("Pieces16");
+        Driver.Wait(0.5f);
+        Driver.Tap("BackButton");
+        Driver.Wait(0.5f);
+        Host("UcitanNativeAd", "ima");
+        Driver.Tap("InstallButton0");
+        Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz1)");
+        Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz4)");
+    }
+
+    [Fact]
     public void TwoRemindersAreScheduledWithLocalizedTextsAndTheWeekdaysDelay()
     {
         Launch.Fresh();

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -161,8 +162,9 @@ public class GalleryTests
     [Fact]
     public void WiFiCardOpensTheSettingsAndTheCatalogDownloadsOnceTheHostIsOnline()
     {
-        OfflineAndContinue();
-        Podesavanja.linkZaJson = new Uri(Server(10, 1)).AbsoluteUri + "/slike.json";
+        Launch.Fresh(true, null, new Uri(Server(10, 1)).AbsoluteUri, "NEMA");
+        Driver.Wait(5);
+        Driver.Tap("ContinueButton");
         Driver.Tap("WiFiButton");
         Assert.Contains("OpenNetworkSettings(param)", Android.Activity.Calls);
         Driver.Wait(2);
@@ -312,6 +314,9 @@ public class GalleryTests
     {
         string server = Server(10, 1);
         Online(server);
+        // A picture opened before the update is not taken for a new one.
+        Driver.Tap("ContinueButton");
+        Driver.Tap("slika6");
         string dir = Launch.DataDir;
         Server(12, 2, server);
         Online(server, dir);
@@ -319,10 +324,19 @@ public class GalleryTests
         Assert.True(File.Exists(Thumbs() + "10.jpg") && File.Exists(Thumbs() + "11.jpg"));
         Assert.Equal(12, LoaderSlicica.listOfPuzzles.Count);
         string credits = PlayerPrefs.GetString("creditsText");
-        Assert.All(new[] { 6, 10, 11 }, i => Assert.Contains("\nPicture " + i + "\nAuthor " + i + "\n", credits));
+        Assert.All(new[] { 6, 10, 11 }, i => Assert.Single(Regex.Matches(credits, "\nPicture " + i + "\nAuthor " + i + "\n")));
 
         Online(server, dir);
         Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+        Assert.Equal(12, Grid().Count(n => n.StartsWith("slika")));
+    }
+
+    [Fact]
+    public void AFirstCatalogLargerThanTheBuildsCountIsDownloadedWhole()
+    {
+        Online(Server(12, 1));
+        Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+        Assert.True(File.Exists(Thumbs() + "10.jpg") && File.Exists(Thumbs() + "11.jpg"));
         Assert.Equal(12, Grid().Count(n => n.StartsWith("slika")));
     }
 

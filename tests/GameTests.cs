@@ -14,14 +14,14 @@ public class GameTests
     static string Scena { get { return SceneManager.GetActiveScene().name; } }
 
     // Picture 0 from a fresh launch, opened with the start menu's piece count.
-    static void OpenGame(bool online = false, string pieces = "16", int seed = 1)
+    static void OpenGame(bool online = false, string pieces = "16", int? seed = 1)
     {
         Launch.Fresh(online);
         Driver.Wait(5);
         // Online, Continue shows an interstitial first.
         Driver.Tap("ContinueButton");
         Driver.Tap("slika0");
-        Random.InitState(seed);
+        if (seed != null) Random.InitState(seed.Value);
         Driver.Tap("Pieces" + pieces);
         Driver.Wait(0.5f);
     }
@@ -194,6 +194,13 @@ public class GameTests
         Assert.Equal("Banner title", GameObject.Find("BannerHeadline").GetComponent<Text>().text);
         Assert.NotNull(GameObject.Find("BannerImage").GetComponent<RawImage>().texture);
         Assert.Contains(Activity.Calls, c => c.Contains("nt_banner_gp_imp"));
+
+        // The last message decides: no banner after a native one.
+        Driver.HostMessage("UcitanNativeAd5", "nema");
+        PodesiScenu.instanca.KliknutoNaReset();
+        Driver.Wait(0.2f);
+        Assert.Null(GameObject.Find("NativeBanner"));
+        Assert.Equal(0, ((RectTransform)GameObject.Find("PuzzleScrollView").transform).anchoredPosition.y);
     }
 
     [Fact]
@@ -230,7 +237,11 @@ public class GameTests
     public void Job16_InterstitialsNativeAdAndNextGameOnline()
     {
         OpenGame(online: true);
+        Driver.HostMessage("PodesiCallToAction", "4_Get it");
+        Driver.HostMessage("UcitanNativeAd4", "ima");
         Finish();
+        // The share screen's native block shows slot 4's call to action.
+        Assert.Equal("Get it", GameObject.Find("InstallText").GetComponent<Text>().text);
         // The Continue interstitial closed over a minute ago.
         Host.SetField(Komunikacija._instance, "timeWhenLastInterstitialWasClosed", System.DateTime.Now.AddMinutes(-1));
         Driver.Tap("SetAsWallpaperButton");
@@ -272,6 +283,15 @@ public class GameTests
         Driver.Tap("RateNoButton");
         Driver.Wait(0.5f);
         Assert.Equal("2", PlayerPrefs.GetString("NazivSlike"));
+    }
+
+    [Fact]
+    public void EachLaunchCutsAndShufflesThePuzzleAnew()
+    {
+        OpenGame(seed: null);
+        string[] prvi = Holder.Cast<Transform>().Select(t => t.GetChild(0).name).ToArray();
+        OpenGame(seed: null);
+        Assert.NotEqual(prvi, Holder.Cast<Transform>().Select(t => t.GetChild(0).name));
     }
 
     [Fact]

@@ -20,14 +20,15 @@ public static class Launch
     static string serverUrl;
 
     // online: the catalog is served from Server(), or from the given server URL (e.g. Server() + "/v2").
-    public static void Fresh(bool online = false, string dataDir = null, string server = null)
+    // net: what the activity reports at start, as the example's --net.
+    public static void Fresh(bool online = false, string dataDir = null, string server = null, string net = null)
     {
         if (statics == null) Snapshot();
         else Restore();
         Host.Reset();
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("jigsaw").FullName;
         Application.persistentDataPath = DataDir;
-        Driver.Start(DataDir, online ? server ?? Server() : null);
+        Driver.Start(DataDir, online ? server ?? Server() : null, net: net);
     }
 
     public static void Again(string dataDir, bool online = false, string server = null) { Fresh(online, dataDir, server); }
