@@ -32,8 +32,9 @@ public class Credits : MonoBehaviour
         }
         else
         {
-            // Short text leaves the second component with whatever it already held.
+            // Short text empties the second component.
             creditsContetn.text = Podesavanja.musicCredits + key;
+            pomCreditsContetn.text = string.Empty;
         }
     }
 
@@ -57,6 +58,7 @@ public class Credits : MonoBehaviour
         }else
         {
             creditsContetn.text = Podesavanja.musicCredits + key;
+            pomCreditsContetn.text = string.Empty;
         }
     }
 }

@@ -158,8 +158,8 @@ public class GalleryPhotoContainer : MonoBehaviour
         StartCoroutine("ShowButtonPressedState", pressedButton);
 
         int indexPuzzle = int.Parse(PlayerPrefs.GetString("NazivSlike", "1"));
-        // Always builds the downloaded-file path, even for puzzles below 6, which load from
-        // Resources.
+        // Always builds the downloaded-file path: for puzzles below 6, which load from Resources,
+        // the loader writes that file too (CreateImageInMemmory).
         string path = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_slike + "/pic_" + indexPuzzle + ".jpg";
         Komunikacija._instance.ShareImage(path);
     }

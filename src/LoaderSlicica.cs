@@ -95,7 +95,7 @@ public class LoaderSlicica : MonoBehaviour
     public static bool usaoPrtiPutUPrvuScenu = true;
     /// <summary>
     /// Acts as a static guard so that only one DownloadJson request is in flight. ParseJson clears
-    /// it at the end, so a failed request leaves it set.
+    /// it at the end, and DownloadJson when the request fails.
     /// </summary>
     public static bool poceoSkidanje = false;
 
@@ -369,8 +369,7 @@ public class LoaderSlicica : MonoBehaviour
     }
 
     /// <summary>
-    /// A failed request leaves jsonFinished false and poceoSkidanje true, so no parse happens and
-    /// later calls return without retrying.
+    /// A failed request leaves jsonFinished false and clears poceoSkidanje, so a later call retries.
     /// </summary>
     IEnumerator DownloadJson(string url)
     {
@@ -389,6 +388,10 @@ public class LoaderSlicica : MonoBehaviour
                 jsonFinished = true;
                 rawJson = www.text;
                 ParseJson();
+            }
+            else
+            {
+                poceoSkidanje = false;
             }
         }
     }
@@ -2071,8 +2074,7 @@ public class LoaderSlicica : MonoBehaviour
     }
 
     /// <summary>
-    /// Fetches solved-puzzle event counts once. Only a network error skips parsing, so an HTTP
-    /// error body still reaches the JSON parser.
+    /// Fetches solved-puzzle event counts once. A network or HTTP error skips parsing.
     /// </summary>
     IEnumerator StartFlurryReorderRequest()
     {
@@ -2081,7 +2083,7 @@ public class LoaderSlicica : MonoBehaviour
             www.SetRequestHeader("Authorization", "Bearer <FLURRY_API_TOKEN>");
             yield return www.Send();
 
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log("<color=red>Cvrc</color>");
             }

@@ -174,6 +174,14 @@ public class GalleryTests
         Driver.Wait(3);
         Assert.All(Enumerable.Range(6, 4), i => Assert.True(Shown("slika" + i)));
         Assert.False(Shown("NoInternetHolder"));
+
+        // A catalog request that failed once is asked again when the host reports WIFI.
+        string server = Directory.CreateTempSubdirectory("jigsaw-catalog").FullName;
+        Online(server);
+        Server(10, 1, server);
+        Driver.HostMessage("Ima_Net", "WIFI");
+        Driver.Wait(3);
+        Assert.All(Enumerable.Range(6, 4), i => Assert.True(Shown("slika" + i)));
     }
 
     [Fact]

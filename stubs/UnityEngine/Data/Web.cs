@@ -101,6 +101,7 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -113,6 +114,7 @@ namespace UnityEngine.Networking
             bool netError;
             error = WebFetch.Get(url, headers, out data, out netError);
             isNetworkError = netError;
+            isHttpError = error != null && !netError;
             downloadHandler.bytes = data;
             AsyncOperation op = new AsyncOperation();
             op.isDone = true;
