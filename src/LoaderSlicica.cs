@@ -410,9 +410,10 @@ public class LoaderSlicica : MonoBehaviour
             PlayerPrefs.SetInt("UkupanBrojSlika", Podesavanja.ukupan_broj_slika_za_download);
             PlayerPrefs.Save();
 
-            // A first catalog larger than the list gets empty slots for its extra pictures, as
-            // Awake gives the slots past the bundled ones. An update adds its own in DownloadNewImages.
-            while (!PlayerPrefs.HasKey("creditsText") && listOfPuzzles.Count < Podesavanja.ukupan_broj_slika_za_download)
+            // A catalog larger than the list gets empty slots for its extra pictures, as Awake gives
+            // the slots past the bundled ones, when it is the first one or thumbnails are still
+            // missing (DownloadPic fetches by position). Otherwise DownloadNewImages adds them.
+            while ((!PlayerPrefs.HasKey("creditsText") || !PlayerPrefsX.GetBool("SkinuteSveMaleSlike")) && listOfPuzzles.Count < Podesavanja.ukupan_broj_slika_za_download)
             {
                 listOfPuzzles.Add(new PuzzleObject(listOfPuzzles.Count, string.Empty, string.Empty, false, false, false));
             }
@@ -426,8 +427,8 @@ public class LoaderSlicica : MonoBehaviour
             puzzleScrollList.SetActive(true);
 
 
-            // Credits are built only for entries whose thumbnail is not yet downloaded, each from
-            // its own node i + 1.
+            // Credits are built only for entries whose thumbnail is not yet downloaded and whose
+            // credit is not saved yet, each from its own node i + 1.
             for (int i = 0; i < Podesavanja.ukupan_broj_slika_za_download; i++)
             {
                 // Pictures past the list's end are new ones; DownloadNewImages adds them.
@@ -446,7 +447,10 @@ public class LoaderSlicica : MonoBehaviour
 
                     string tekstZaCredits = "\n" + imeSlike + "\n" + imeAutora + "\n" + linkDoAutora + "\n" + licenca;
 
-                    credits += tekstZaCredits;
+                    if (!PlayerPrefs.GetString("creditsText").Contains(tekstZaCredits))
+                    {
+                        credits += tekstZaCredits;
+                    }
                 }
             }
 

@@ -346,6 +346,16 @@ public class GalleryTests
         Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
         Assert.True(File.Exists(Thumbs() + "10.jpg") && File.Exists(Thumbs() + "11.jpg"));
         Assert.Equal(12, Grid().Count(n => n.StartsWith("slika")));
+
+        // So is a larger update after a first launch that missed a thumbnail, each credit once.
+        string server = Server(10, 1);
+        File.Delete(server + "/s512/slika9.png");
+        Online(server);
+        Server(12, 2, server);
+        Online(server, Launch.DataDir);
+        Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+        Assert.Equal(12, Grid().Count(n => n.StartsWith("slika")));
+        Assert.All(new[] { 8, 9, 11 }, i => Assert.Single(Regex.Matches(PlayerPrefs.GetString("creditsText"), "\nPicture " + i + "\n")));
     }
 
     [Fact]
