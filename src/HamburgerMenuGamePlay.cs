@@ -34,6 +34,8 @@ public class HamburgerMenuGamePlay : MonoBehaviour
         Debug.Log("POZVAO BACK IZ TRECE SCENE");
         if (SettingsScreen.transform.GetChild(0).transform.gameObject.activeSelf)
         {
+            StopCoroutine("StartSettingsAnimation");
+            animationTime = 0;
             StartCoroutine("ReverseSettingsAnimation");
             SetHudVisibility(true);
         }
@@ -109,8 +111,8 @@ public class HamburgerMenuGamePlay : MonoBehaviour
         while (SettingsScreen.transform.GetChild(0).transform.localPosition.x != endPos.x)
         {
             yield return new WaitForSeconds(0.01f);
-            // animationTime is a field shared with ReverseSettingsAnimation and is reset to 0 only
-            // by the check after each loop.
+            // animationTime is a field shared with ReverseSettingsAnimation and is reset to 0 by the
+            // check after each loop, or by back when it stops this slide.
             animationTime += Time.deltaTime;
             SettingsScreen.transform.GetChild(0).transform.localPosition = Vector3.Lerp(startPos, endPos, animationTime * 10f);
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).transform.localScale = Vector3.Lerp(startSize, endSize, animationTime * 10f);
@@ -118,7 +120,7 @@ public class HamburgerMenuGamePlay : MonoBehaviour
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMax = offsetMaxBoard;
 
         }
-        if (SettingsScreen.transform.localPosition.x == endPos.x)
+        if (SettingsScreen.transform.GetChild(0).transform.localPosition.x == endPos.x)
         {
             animationTime = 0;
             StopCoroutine("StartSettingsAnimation");
@@ -152,16 +154,16 @@ public class HamburgerMenuGamePlay : MonoBehaviour
         }
         else if (Podesavanja.myAspectRatio == Podesavanja.AspecRatio._3_4)
         {
-            startPos = new Vector3(0, 0, 0);
-            endPos = new Vector3(-1320, 0, 0);
+            startPos = new Vector3(-1320, 0, 0);
+            endPos = new Vector3(0, 0, 0);
             startSize = new Vector3(1, 1, 1);
             endSize = new Vector3(0.9f, 0.9f, 1f);
             dividerWidth = 2048;
         }
         else
         {
-            startPos = new Vector3(0, 0, 0);
-            endPos = new Vector3(-950, 0, 0);
+            startPos = new Vector3(-950, 0, 0);
+            endPos = new Vector3(0, 0, 0);
             startSize = new Vector3(1f, 1f, 1f);
             endSize = new Vector3(0.9f, 0.9f, 1f);
             dividerWidth = 1300;
@@ -178,7 +180,7 @@ public class HamburgerMenuGamePlay : MonoBehaviour
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMin = offsetMinBoard;
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMax = offsetMaxBoard;
         }
-        if (SettingsScreen.transform.localPosition.x == startPos.x)
+        if (SettingsScreen.transform.GetChild(0).transform.localPosition.x == startPos.x)
         {
             animationTime = 0;
             StopCoroutine("ReverseSettingsAnimation");

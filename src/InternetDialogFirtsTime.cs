@@ -16,13 +16,13 @@ public class InternetDialogFirtsTime : MonoBehaviour
     private void OnEnable()
     {
         SetButtonAndLoaderStatus(true);
-        // OnDisable is empty, so this repeating invoke is not cancelled there; re-enabling the
-        // object adds another repeating call.
+        // OnDisable cancels this repeating invoke, so each enable runs exactly one.
         InvokeRepeating("CheckIfIsConnected", 1, 1);
     }
 
     private void OnDisable()
     {
+        CancelInvoke("CheckIfIsConnected");
     }
 
     public void ClickedOnTryAgainButton()

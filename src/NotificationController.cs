@@ -38,6 +38,7 @@ public class NotificationController : MonoBehaviour {
 			SqueduleNotif (EVERYDAY_NOTIF_ID, 
 				xml.transform.GetComponent <xmlParser> ().VratiMiTekst (sutradanja), vreme);
 
+			TIME_FOR_SATURDAY_NOTIF = 604800; // 7 days
 			int subotnja = GetRandomNumber ();
 			SqueduleNotif (SATURDAY_NOTIF_ID, 
 				xml.transform.GetComponent <xmlParser> ().VratiMiTekst (subotnja), TIME_FOR_SATURDAY_NOTIF);
@@ -59,8 +60,8 @@ public class NotificationController : MonoBehaviour {
 			SqueduleNotif (EVERYDAY_NOTIF_ID, xml.transform.GetComponent <xmlParser> ().VratiMiTekst (dnevnaPoruka),
 				TIME_FOR_DAILY_NOTIF);
 
-			// These are the offsets to Saturday: Monday 5 days = 432000 s, Thursday 2 days. The
-			// default case covers both weekend days with 6 days. Friday never reaches this switch.
+			// These are the offsets to Saturday: Monday 5 days = 432000 s, Thursday 2 days, Saturday
+			// 7 days. The default case covers Sunday with 6 days. Friday never reaches this switch.
 			switch (dayOfWeek) {
 			case DayOfWeek.Monday:
 				TIME_FOR_SATURDAY_NOTIF = 432000;
@@ -76,6 +77,9 @@ public class NotificationController : MonoBehaviour {
 				break;
 			case DayOfWeek.Friday:
 				TIME_FOR_SATURDAY_NOTIF = 691200;
+				break;
+			case DayOfWeek.Saturday:
+				TIME_FOR_SATURDAY_NOTIF = 604800;
 				break;
 			default:
 				TIME_FOR_SATURDAY_NOTIF = 518400;

@@ -3,6 +3,7 @@ using System.Xml;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using Malee;
 using ArabicSupport;
 using UnityEngine.SceneManagement;
@@ -247,16 +248,16 @@ public class xmlParser : MonoBehaviour
             {
                 texts[i].textTransform.GetComponent<Text>().text = stores[texts[i].xmlIndex];
             }
-            // The first attribute of the node is the scale, parsed with the current culture, so
-            // "1.2" fails where the decimal separator is a comma.
-            velicina = float.Parse(xmldoc.FirstChild.ChildNodes[texts[i].xmlIndex].Attributes[0].Value.ToString());
+            // The first attribute of the node is the scale, written with a dot whatever the device's
+            // culture.
+            velicina = float.Parse(xmldoc.FirstChild.ChildNodes[texts[i].xmlIndex].Attributes[0].Value.ToString(), CultureInfo.InvariantCulture);
 
             texts[i].textScale = velicina;
             texts[i].textTransform.localScale = new Vector3(velicina, velicina, velicina);
         }
 
-        // Arabic shaping runs last because it rewrites the text already assigned; it also covers
-        // entries with lokalizuj off.
+        // Arabic shaping runs last because it rewrites the text already assigned; entries with
+        // lokalizuj off keep their text unshaped.
         if (jezikStr == "Arabic")
             SrediArapskiObicni();
     }
@@ -330,7 +331,7 @@ public class xmlParser : MonoBehaviour
 
         XmlNode node = xmldoc.FirstChild;
 
-        velicina = float.Parse(xmldoc.FirstChild.ChildNodes[arg].Attributes[0].Value.ToString());
+        velicina = float.Parse(xmldoc.FirstChild.ChildNodes[arg].Attributes[0].Value.ToString(), CultureInfo.InvariantCulture);
         string miTekst = node.ChildNodes[arg].InnerText;
 
         Debug.Log("Tekst je " + miTekst);
@@ -368,6 +369,8 @@ public class xmlParser : MonoBehaviour
     {
         for (int i = 0; i < texts.Length; i++)
         {
+            if (texts[i].lokalizuj == false)
+                continue;
             if (texts[i].textTransform.GetComponent<TextMesh>() != null)
             {
                 texts[i].textTransform.GetComponent<TextMesh>().text = ArabicFixer.Fix(texts[i].textTransform.GetComponent<TextMesh>().text);

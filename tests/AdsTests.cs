@@ -1,5 +1,6 @@
 // Issue 8: native ads in the gallery, notifications, localization, host messages and sound (jobs 8, 10, 11, 17, 18).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -101,7 +102,7 @@ public class AdsTests
         Assert.InRange(Array.IndexOf(en, subotnja.Groups[1].Value), 47, 49);
 
         int doSubote = dan == DayOfWeek.Monday ? 432000 : dan == DayOfWeek.Tuesday ? 345600 : dan == DayOfWeek.Wednesday ? 259200
-            : dan == DayOfWeek.Thursday ? 172800 : dan == DayOfWeek.Friday ? 604800 : 518400;
+            : dan == DayOfWeek.Thursday ? 172800 : dan == DayOfWeek.Friday || dan == DayOfWeek.Saturday ? 604800 : 518400;
         Assert.Equal(dan == DayOfWeek.Friday ? "259200" : "86400", dnevna.Groups[2].Value);
         Assert.Equal(doSubote.ToString(), subotnja.Groups[2].Value);
         Assert.Contains("LogEventUsingFirebaseAndroidStudio(notif_" + broj + "_Prikazana)", Android.Activity.Calls);
@@ -110,23 +111,34 @@ public class AdsTests
     [Fact]
     public void ArabicChosenByTheHostShowsShapedAfterASceneLoad()
     {
-        Launch.Fresh();
-        Driver.Wait(5);
-        Driver.Tap("ContinueButton");
-        Host("PodesiJezik", "Arabic");
-        Assert.Equal(Xml("English")[0], Tekst("Title"));
+        // A comma-decimal device reads the files' "1.0" scales as 1.
+        CultureInfo kultura = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Launch.Fresh();
+            Driver.Wait(5);
+            Driver.Tap("ContinueButton");
+            Host("PodesiJezik", "Arabic");
+            Assert.Equal(Xml("English")[0], Tekst("Title"));
+            Assert.Equal(Vector3.one, GameObject.Find("Title").transform.localScale);
 
-        Driver.Tap("slika0");
-        Driver.Tap("Pieces16");
-        Driver.Wait(1);
-        Driver.Tap("BackButton");
-        Driver.Wait(1);
-        string[] ar = Xml("Arabic");
-        Assert.Equal(ArabicFixer.Fix(ar[0]), Tekst("Title"));
-        Assert.NotEqual(ar[0], Tekst("Title"));
-        xmlParser lokalizacija = GameObject.Find("Localization").GetComponent<xmlParser>();
-        Assert.Equal(ArabicFixer.Fix(ar[51]), lokalizacija.VratiMiTekst(51));
-        Assert.Equal(1.0f, lokalizacija.VratiVelicinu(51));
+            Driver.Tap("slika0");
+            Driver.Tap("Pieces16");
+            Driver.Wait(1);
+            Driver.Tap("BackButton");
+            Driver.Wait(1);
+            string[] ar = Xml("Arabic");
+            Assert.Equal(ArabicFixer.Fix(ar[0]), Tekst("Title"));
+            Assert.NotEqual(ar[0], Tekst("Title"));
+            xmlParser lokalizacija = GameObject.Find("Localization").GetComponent<xmlParser>();
+            Assert.Equal(ArabicFixer.Fix(ar[51]), lokalizacija.VratiMiTekst(51));
+            Assert.Equal(1.0f, lokalizacija.VratiVelicinu(51));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = kultura;
+        }
     }
 
     [Fact]

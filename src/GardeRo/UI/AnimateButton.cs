@@ -46,17 +46,20 @@ namespace GardeRo.UI
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
                     {
 
+                        bool pogodjen = false;
                         for (int i = 0; i < ListaZaAnimaciju.Count; i++)
                         {
                             if (hit.transform.name == ListaZaAnimaciju[i].btn.transform.name)
                             {
                                 ListaZaAnimaciju[i].btnDownAnim();
-                                // The action fires 0.13 s after press-down, whether or not the
-                                // release lands on the same object.
-                                StartCoroutine(PozoviAkciju(hit.transform.name));
+                                pogodjen = true;
 
                             }
                         }
+                        // The action fires once a tap, 0.13 s after press-down, whether or not the
+                        // release lands on the same object.
+                        if (pogodjen)
+                            StartCoroutine(PozoviAkciju(hit.transform.name));
 
                     }
                 }
