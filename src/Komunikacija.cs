@@ -310,9 +310,9 @@ public class Komunikacija : MonoBehaviour {
         }
         else
         {
-            // GameObject.Find returns null when the object is absent, and GetComponent is then
-            // called on that null before the container check is reached.
-            GalleryPhotoContainer container = GameObject.Find("GalleryPhotoContainer").GetComponent<GalleryPhotoContainer>();
+            // Only the share screen has the container; elsewhere the message does nothing.
+            GameObject containerObject = GameObject.Find("GalleryPhotoContainer");
+            GalleryPhotoContainer container = containerObject != null ? containerObject.GetComponent<GalleryPhotoContainer>() : null;
             if(container != null){
                 container.ShowNativeInterstitial();
             }
@@ -321,7 +321,8 @@ public class Komunikacija : MonoBehaviour {
 
     public void HideNative(string aaa)
     {
-        GalleryPhotoContainer container = GameObject.Find("GalleryPhotoContainer").GetComponent<GalleryPhotoContainer>();
+        GameObject containerObject = GameObject.Find("GalleryPhotoContainer");
+        GalleryPhotoContainer container = containerObject != null ? containerObject.GetComponent<GalleryPhotoContainer>() : null;
             if(container != null){
                 container.HideNativeLastScreen();
             }
@@ -438,8 +439,8 @@ public class Komunikacija : MonoBehaviour {
         }
         else{
                     Debug.Log("SetUpBoxField 1 JESTE NULL  >>>>> " + SetUpBoxField1.setUpBoxField1Instance);
-            // Checks the name on child 2 but takes the component from child 6.
-            if(Loader.puzzleHolder.transform.GetChild(2).name == "nativeAdContentHolder1"){
+            // The second box sits at child 6 of the sorted grid.
+            if(Loader.puzzleHolder.transform.GetChild(6).name == "nativeAdContentHolder1"){
 
 
 
@@ -459,8 +460,8 @@ public class Komunikacija : MonoBehaviour {
         }
         else{
              Debug.Log("SetUpBoxField 2 JESTE NULL  >>>>> " + SetUpBoxField2.setUpBoxField2Instance);
-            if(Loader.puzzleHolder.transform.GetChild(2).name == "nativeAdContentHolder2"){
-                      // Checks the name on child 2 but takes the component from child 12.
+            if(Loader.puzzleHolder.transform.GetChild(12).name == "nativeAdContentHolder2"){
+                      // The third box sits at child 12 of the sorted grid.
                       SetUpBoxField2.setUpBoxField2Instance = Loader.puzzleHolder.transform.GetChild(12).GetComponent<SetUpBoxField2>();
             }
         }
@@ -801,7 +802,8 @@ public class Komunikacija : MonoBehaviour {
 
     public void PodesiAdChoiceUrl(string argument)
     {
-        string[] split = argument.Split('_');
+        // Split in two only, so a URL keeps its own underscores.
+        string[] split = argument.Split(new char[] { '_' }, 2);
         string stringic = split[1];
         int pos = int.Parse(split[0]);
 

@@ -14,6 +14,7 @@ public class SetUpBanner : MonoBehaviour
     public Text descriptionLine;
     public Text calltoActionLine;
     public RawImage nativeAdImage;
+    Texture2D tex;
     public static SetUpBanner setUpBannerInstance = null;
 
     public RectTransform scrollView;
@@ -21,10 +22,9 @@ public class SetUpBanner : MonoBehaviour
     public Text loadingTextInSlider;
 
     /// <summary>
-    /// The instance is published from the constructor, so the static points at the last constructed
-    /// banner.
+    /// The instance is published from Awake, so the static points at the live scene banner.
     /// </summary>
-    SetUpBanner()
+    void Awake()
     {
         setUpBannerInstance = this;
     }
@@ -67,9 +67,8 @@ public class SetUpBanner : MonoBehaviour
         if (_sceneLoaded == "03. GamePage")
         {
             Debug.Log("<color=orange>IS ONLINE " + Podesavanja.isOnline() + "</color>");
-            GameObject _nativeAd = new GameObject();
-            // The new GameObject from the line above is replaced at once; the panel has to be the
-            // first child of HudCanvas's second child.
+            GameObject _nativeAd = null;
+            // The panel has to be the first child of HudCanvas's second child.
             _nativeAd = GameObject.Find("HudCanvas").transform.GetChild(1).GetChild(0).gameObject;
             _nativeAd.SetActive(true);
             if (Podesavanja.isOnline())
@@ -85,6 +84,7 @@ public class SetUpBanner : MonoBehaviour
                         nativeAdImage = _nativeAd.transform.GetChild(4).gameObject.GetComponent<RawImage>();
 
                         Komunikacija._instance.LogOnFirebaseNativeAdImpression(str);
+                        _nativeAd.transform.GetChild(2).gameObject.SetActive(true);
                         headline.text = nativeAdManager.adtitle5;
                         descriptionLine.text = nativeAdManager.adDescription5;
                         calltoActionLine.text = nativeAdManager.adCalltoAction5;
@@ -97,7 +97,9 @@ public class SetUpBanner : MonoBehaviour
                         if (System.IO.File.Exists(path4))
                         {
                             bytes = System.IO.File.ReadAllBytes(path4);
-                            Texture2D tex = new Texture2D(135, 135);
+                            // The previous banner's texture is destroyed first.
+                            Destroy(tex);
+                            tex = new Texture2D(135, 135);
                             // LoadImage resizes the texture to the PNG's own size, so 135x135 is
                             // only the starting size.
                             tex.LoadImage(bytes);

@@ -14,6 +14,7 @@ public class SetUpBoxField : MonoBehaviour
     Text descriptionLine;
     Text calltoActionLine;
     RawImage nativeAdIcon;
+    Texture2D tex;
     public static SetUpBoxField setUpBoxFieldInstance = null;
 
     public GameObject emptyGameObject;
@@ -130,6 +131,10 @@ public class SetUpBoxField : MonoBehaviour
             if (activeState)
             {
                 Komunikacija._instance.LogOnFirebaseNativeAdImpression("nt_Gallery_0_imp");
+                if (_nativeAd != null)
+                {
+                    _nativeAd.transform.GetChild(2).gameObject.SetActive(true);
+                }
                 headline.text = nativeAdManager.adtitle;
                 descriptionLine.text = nativeAdManager.adDescription;
                 calltoActionLine.text = nativeAdManager.adCalltoAction;
@@ -140,8 +145,10 @@ public class SetUpBoxField : MonoBehaviour
                 if (System.IO.File.Exists(path))
                 {
                     bytes = System.IO.File.ReadAllBytes(path);
-                    // LoadImage replaces the 128x128 starting size with the PNG's own size.
-                    Texture2D tex = new Texture2D(128, 128);
+                    // LoadImage replaces the 128x128 starting size with the PNG's own size. The
+                    // previous logo's texture is destroyed first.
+                    Destroy(tex);
+                    tex = new Texture2D(128, 128);
                     tex.LoadImage(bytes);
                     // If the logo file is missing, the icon keeps its previous texture.
                     nativeAdIcon.texture = tex;

@@ -15,6 +15,7 @@ public class SetUpBoxField1 : MonoBehaviour {
     Text descriptionLine;
     Text calltoActionLine;
     RawImage nativeAdIcon;
+    Texture2D icon;
     public GameObject emptyGameObject;
 
     /// <summary>
@@ -145,6 +146,9 @@ public class SetUpBoxField1 : MonoBehaviour {
                 // An impression is logged on every call with a loaded ad, including each time the
                 // box is re-enabled.
                 Komunikacija._instance.LogOnFirebaseNativeAdImpression("nt_Gallery_1_imp");
+                if(tmpGameObject != null){
+                    tmpGameObject.transform.GetChild(2).gameObject.SetActive(true);
+                }
                 
                 headline.text = nativeAdManager.adtitle2;
                 descriptionLine.text = nativeAdManager.adDescription2;
@@ -158,8 +162,9 @@ public class SetUpBoxField1 : MonoBehaviour {
                 {
                     var fileData = System.IO.File.ReadAllBytes(nativeAdManager.putanjaDoLogoa2);
                      // The 128x128 size is only initial, because LoadImage resizes the texture to
-                     // the decoded image.
-                     var icon = new Texture2D(128,128);
+                     // the decoded image. The previous logo's texture is destroyed first.
+                     Destroy(icon);
+                     icon = new Texture2D(128,128);
                      icon.LoadImage(fileData);
                      nativeAdIcon.texture = icon;
                      Debug.Log("UCITAO SLIKU ZA DRUGU REKLAMU");

@@ -14,6 +14,7 @@ public class SetUpBoxField2 : MonoBehaviour {
     Text descriptionLine;
     Text calltoActionLine;
     RawImage nativeAdIcon;
+    Texture2D icon;
     public GameObject emptyGameObject;
 
     /// <summary>
@@ -139,6 +140,9 @@ public class SetUpBoxField2 : MonoBehaviour {
             if(activeState){
                 // Logged on every call with a loaded ad, so re-enabling the box logs again.
                 Komunikacija._instance.LogOnFirebaseNativeAdImpression("nt_Gallery_2_imp");
+                if(tmpGameObject != null){
+                    tmpGameObject.transform.GetChild(2).gameObject.SetActive(true);
+                }
 
                 headline.text = nativeAdManager.adtitle3;
                 descriptionLine.text = nativeAdManager.adDescription3;
@@ -151,8 +155,10 @@ public class SetUpBoxField2 : MonoBehaviour {
                 if(System.IO.File.Exists(nativeAdManager.putanjaDoLogoa3))
                 {
                     var fileData = System.IO.File.ReadAllBytes(nativeAdManager.putanjaDoLogoa3);
-                     // LoadImage replaces the 128x128 initial size with the image's own size.
-                     var icon = new Texture2D(128,128);
+                     // LoadImage replaces the 128x128 initial size with the image's own size. The
+                     // previous logo's texture is destroyed first.
+                     Destroy(icon);
+                     icon = new Texture2D(128,128);
                      icon.LoadImage(fileData);
                      nativeAdIcon.texture = icon;
                      Debug.Log("UCITAO SLIKU ZA TRECU REKLAMU");

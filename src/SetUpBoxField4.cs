@@ -15,12 +15,13 @@ public class SetUpBoxField4 : MonoBehaviour {
 	private Text calltoActionLine;
 	private RawImage nativeAdIcon;
 	private Image nativeAdImage;
+	private Texture2D texture;
+	private Sprite slika;
 
 	/// <summary>
-	/// The instance is registered by the constructor, which Unity runs when it creates the
-	/// component, so the static refers to the last instance constructed.
+	/// The instance is registered in Awake, so the static refers to the live scene component.
 	/// </summary>
-	private SetUpBoxField4 () {
+	void Awake () {
 		setUpBoxField4Instance = this;
 	}
 
@@ -207,17 +208,17 @@ public class SetUpBoxField4 : MonoBehaviour {
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
-				if (canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+				if (canvasCheck.transform.GetChild (1).gameObject
 					.GetComponent <Button> () == null) {
-					canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+					canvasCheck.transform.GetChild (1).gameObject
 						.AddComponent <Button> ();
 				}
-				canvasCheck.transform.GetChild (0).GetChild (1).gameObject.name = "InstallButton4";
-				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+				canvasCheck.transform.GetChild (1).gameObject.name = "InstallButton4";
+				canvasCheck.transform.GetChild (1).gameObject
 					.GetComponent <Button> ().transition = Selectable.Transition.None;
-				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+				canvasCheck.transform.GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.RemoveListener (ClickedOnNativeFourth);
-				canvasCheck.transform.GetChild (0).GetChild (1).gameObject
+				canvasCheck.transform.GetChild (1).gameObject
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 				if (canvasCheck.transform.GetChild (0).GetChild (0).gameObject
@@ -234,8 +235,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 					.GetComponent <Button> ().onClick.AddListener (ClickedOnNativeFourth);
 
 
-				// Child 1 of the ad block is handled twice, and the second pass renames it, so its
-				// final name is "AdContent2"; it keeps one listener.
+				// The install button is the block's own child 1; child 1 of its content is the
+				// description, named "AdContent2" as on the gallery screen.
 				if (canvasCheck.transform.GetChild (0).GetChild (1).gameObject
 					.GetComponent <Button> () == null) {
 					canvasCheck.transform.GetChild (0).GetChild (1).gameObject
@@ -335,8 +336,9 @@ public class SetUpBoxField4 : MonoBehaviour {
 				if (File.Exists (nativeAdManager.putanjaDoLogoa4)) {
 					byte[] bytes = File.ReadAllBytes (nativeAdManager.putanjaDoLogoa4);
 					// LoadImage resizes the texture to the decoded image, so 128x128 is only a
-					// placeholder size.
-					Texture2D texture = new Texture2D (128, 128);
+					// placeholder size. The previous logo's texture is destroyed first.
+					Destroy (texture);
+					texture = new Texture2D (128, 128);
 					texture.LoadImage (bytes);
 					// If the logo file exists but the icon was not found, this throws; the log
 					// lines above only report that state.
@@ -348,8 +350,13 @@ public class SetUpBoxField4 : MonoBehaviour {
 				nativeAdManager.putanjaDoSlike4 = Application.persistentDataPath + "/NativeAdImage/slika4.png";
 				if (File.Exists (nativeAdManager.putanjaDoSlike4)) {
 					// The sprite covers the whole decoded texture, so a 300x200 file gives a
-					// 300x200 sprite; preserveAspect then stops it from being stretched.
-					nativeAdImage.sprite = GetSpriteFromPath (nativeAdManager.putanjaDoSlike4);
+					// 300x200 sprite; preserveAspect then stops it from being stretched. The
+					// previous image's texture is destroyed first.
+					if (slika != null) {
+						Destroy (slika.texture);
+					}
+					slika = GetSpriteFromPath (nativeAdManager.putanjaDoSlike4);
+					nativeAdImage.sprite = slika;
 					nativeAdImage.preserveAspect = true;
 					Debug.Log ("UCITAO SLIKU ZA CETVRTU REKLAMU");
 				} else {

@@ -101,32 +101,38 @@ public class nativeAdManager : MonoBehaviour
         //Podesavanja za NativeAd 0:Logo Width:256 Height:256
         Texture2D glowiceLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
         // Each new texture is encoded as is, so every file begins as a placeholder PNG of the
-        // given size until something overwrites it.
+        // given size until something overwrites it; the texture is destroyed once written.
         byte[] bytes = glowiceLogo.EncodeToPNG();
         File.WriteAllBytes(putanjaDoLogoa, bytes);
+        Destroy(glowiceLogo);
         //Podesavanja za NativeAd 1:Logo Width:256 Height:256
         Texture2D jigsawLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
         byte[] bytes2 = jigsawLogo.EncodeToPNG();
         File.WriteAllBytes(putanjaDoLogoa2, bytes2);
+        Destroy(jigsawLogo);
         //Podesavanja za NativeAd 2:Logo Width:256 Height:256
         Texture2D crosswordLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
         byte[] bytes3 = crosswordLogo.EncodeToPNG();
         File.WriteAllBytes(putanjaDoLogoa3, bytes3);
+        Destroy(crosswordLogo);
 
         //Podesavanja za NativeAd 4:Logo Width:256 Height:256
         Texture2D freegridsLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
         byte[] bytes4 = freegridsLogo.EncodeToPNG();
         File.WriteAllBytes(putanjaDoLogoa4, bytes4);
+        Destroy(freegridsLogo);
 
         //Podesavanja za NativeAd 4:Slika Width:1024 Height:500
         Texture2D freegridsImage = new Texture2D(1024, 500, TextureFormat.RGB24, false);
         byte[] bytes5 = freegridsImage.EncodeToPNG();
         File.WriteAllBytes(putanjaDoSlike4, bytes5);
+        Destroy(freegridsImage);
 
         //Podesavanja za NativeAd 5:Logo Width:135 Height:135
         Texture2D freejigsawLogo = new Texture2D(135, 135, TextureFormat.RGB24, false);
         byte[] bytes6 = freejigsawLogo.EncodeToPNG();
         File.WriteAllBytes(putanjaDoLogoa5, bytes6);
+        Destroy(freejigsawLogo);
 
         // Sends each slot index with its file path through Komunikacija; index 4 is sent twice,
         // once for the logo and once for the image.

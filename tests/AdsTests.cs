@@ -49,6 +49,7 @@ public class AdsTests
         Host("PodesiCallToAction", "2_Get it");
         Host("UcitanNativeAd", "nema");
         Host("UcitanNativeAd2", "ima");
+        Host("UcitanNativeAd3", "ima");
 
         // slot 2's ad fills the second cell, with its logo file; the first cell shows the sister-app promo
         Assert.Equal(("Puzzle Quest", "Match the pieces"), (Tekst("AdHeader1"), Tekst("AdContent1")));
@@ -59,8 +60,10 @@ public class AdsTests
         Assert.Equal("FreeJigsawPuzzlesIcon", Ikona("AdImage0").name);
 
         Driver.Tap("AdHeader1");
+        Driver.Tap("AdHeader2");
         Driver.Tap("AdContent0");
         Assert.Contains("OtvoriNativeAdAndroidStudio(poz2)", Android.Activity.Calls);
+        Assert.Contains("OtvoriNativeAdAndroidStudio(poz3)", Android.Activity.Calls);
         Assert.Contains("OtvoriNativeAdAndroidStudio(" + Podesavanja.FreeJigsawPuzzlesLink + ")", Android.Activity.Calls);
     }
 
@@ -81,8 +84,14 @@ public class AdsTests
         Driver.Tap("BackButton");
         Driver.Wait(0.5f);
         Host("UcitanNativeAd", "ima");
+        Host("UcitanNativeAd2", "ima");
+        Host("UcitanNativeAd3", "ima");
         Driver.Tap("InstallButton0");
+        Driver.Tap("InstallButton1");
+        Driver.Tap("InstallButton2");
         Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz1)");
+        Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz2)");
+        Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz3)");
         Assert.Single(Android.Activity.Calls, c => c == "OtvoriNativeAdAndroidStudio(poz4)");
     }
 

@@ -258,8 +258,9 @@ public class GameTests
         Assert.Null(GameObject.Find("NativeInterstitial"));
         Driver.HostMessage("ShowNative", "zadnjiEkran");
         int pre = Activity.Calls.Count(c => c.StartsWith("SetImageAsWallpaper"));
-        Driver.Tap("InstallButton");
+        Driver.Tap("InstallButton4");
         Assert.Null(GameObject.Find("NativeInterstitial"));
+        Assert.Contains("OtvoriNativeAdAndroidStudio(poz4)", Activity.Calls);
         Assert.Equal(pre + 1, Activity.Calls.Count(c => c.StartsWith("SetImageAsWallpaper")));
         Driver.HostMessage("ShowNative", "zadnjiEkran");
         Driver.Tap("TapToContinueButton");
