@@ -67,9 +67,8 @@ public class SetUpBanner : MonoBehaviour
         if (_sceneLoaded == "03. GamePage")
         {
             Debug.Log("<color=orange>IS ONLINE " + Podesavanja.isOnline() + "</color>");
-            GameObject _nativeAd = null;
             // The panel has to be the first child of HudCanvas's second child.
-            _nativeAd = GameObject.Find("HudCanvas").transform.GetChild(1).GetChild(0).gameObject;
+            GameObject _nativeAd = GameObject.Find("HudCanvas").transform.GetChild(1).GetChild(0).gameObject;
             _nativeAd.SetActive(true);
             if (Podesavanja.isOnline())
             {
