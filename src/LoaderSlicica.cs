@@ -186,7 +186,7 @@ public class LoaderSlicica : MonoBehaviour
         Podesavanja.SetAspectRatio();
         SetSplashElements();
 
-        downloadingScreen = GameObject.Find("DownloadCanvas").transform.gameObject;
+        downloadingScreen = GameObject.Find("DownloadCanvas");
         holderForPuzzleHolder = GameObject.Find("Canvas");
         puzzleHolder = GameObject.Find("Canvas").transform.GetChild(0).GetChild(1).GetChild(0).GetChild(0).gameObject;
         Canvas holderCanvas = GameObject.Find("Canvas").GetComponent<Canvas>();
@@ -461,7 +461,7 @@ public class LoaderSlicica : MonoBehaviour
                 PlayerPrefs.SetString("creditsText", credits);
             }
             Debug.Log("<color=yellow>PODESI CREDITS -1</color>");
-            PodesiScenu.instanca.creditsScreen.transform.GetComponent<Credits>().SetCreditsOnline();
+            PodesiScenu.instanca.creditsScreen.GetComponent<Credits>().SetCreditsOnline();
 
             // The JSON version is compared against the number stored in Credits.txt. That file
             // holds the version, not credit text.
@@ -499,7 +499,7 @@ public class LoaderSlicica : MonoBehaviour
                         // The new credits go after the saved ones.
                         PlayerPrefs.SetString("creditsText", PlayerPrefs.GetString("creditsText") + credits);
                         Debug.Log("<color=yellow>PODESI CREDITS</color>");
-                        PodesiScenu.instanca.creditsScreen.transform.GetComponent<Credits>().SetCreditsOnline();
+                        PodesiScenu.instanca.creditsScreen.GetComponent<Credits>().SetCreditsOnline();
                         Podesavanja.Prepare_For_Download();
                     }
                 }
@@ -663,9 +663,9 @@ public class LoaderSlicica : MonoBehaviour
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                     puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                    puzzleElement.transform.gameObject.AddComponent<Button>();
-                    puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                    puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                    puzzleElement.AddComponent<Button>();
+                    puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                    puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                     listOfPuzzles[id]._smallImageDownloaded = true;
 
@@ -681,7 +681,7 @@ public class LoaderSlicica : MonoBehaviour
                     showLockBox = !true;
 
                     //LOCK BOX
-                    if (puzzleElement.transform.name.Contains("slika"))
+                    if (puzzleElement.name.Contains("slika"))
                     {
                         string lockedName = "Locked" + indexForLocked;
                         puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -726,14 +726,14 @@ public class LoaderSlicica : MonoBehaviour
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                         puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                        puzzleElement.transform.gameObject.AddComponent<Button>();
-                        puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                        puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                        puzzleElement.AddComponent<Button>();
+                        puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                        puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                         showLockBox = !true;
 
                         //LOCK BOX
-                        if (puzzleElement.transform.name.Contains("slika"))
+                        if (puzzleElement.name.Contains("slika"))
                         {
                             string lockedName = "Locked" + indexForLocked;
                             puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -757,14 +757,14 @@ public class LoaderSlicica : MonoBehaviour
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                         puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                        puzzleElement.transform.gameObject.AddComponent<Button>();
-                        puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                        puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                        puzzleElement.AddComponent<Button>();
+                        puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                        puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                         showLockBox = !true;
 
                         //LOCK BOX
-                        if (puzzleElement.transform.name.Contains("slika"))
+                        if (puzzleElement.name.Contains("slika"))
                         {
                             string lockedName = "Locked" + indexForLocked;
                             puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -936,16 +936,16 @@ public class LoaderSlicica : MonoBehaviour
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                     puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                    puzzleElement.transform.gameObject.AddComponent<Button>();
-                    puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                    puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                    puzzleElement.AddComponent<Button>();
+                    puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                    puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                     listOfPuzzles[newId]._smallImageDownloaded = true;
 
                     showLockBox = !true;
 
                     //LOCK BOX
-                    if (puzzleElement.transform.name.Contains("slika"))
+                    if (puzzleElement.name.Contains("slika"))
                     {
                         string lockedName = "Locked" + indexForLocked;
                         puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -1175,9 +1175,9 @@ public class LoaderSlicica : MonoBehaviour
                 puzzleElement.transform.SetParent(puzzleHolder.transform);
                 puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                 puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                puzzleElement.transform.gameObject.AddComponent<Button>();
-                puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                puzzleElement.AddComponent<Button>();
+                puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
             }
 
             // This checks usaoPrtiPutUPrvuScenu before OnEnable clears it, so it is still true on
@@ -1346,8 +1346,8 @@ public class LoaderSlicica : MonoBehaviour
         {
             try
             {
-                GameObject wiFiButtonAndroid = GameObject.Find("WiFiButton").transform.gameObject;
-                wiFiButtonAndroid.transform.GetComponent<BoxCollider>().enabled = status;
+                GameObject wiFiButtonAndroid = GameObject.Find("WiFiButton");
+                wiFiButtonAndroid.GetComponent<BoxCollider>().enabled = status;
             }
             catch (Exception)
             {
@@ -1391,9 +1391,9 @@ public class LoaderSlicica : MonoBehaviour
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                         puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                        puzzleElement.transform.gameObject.AddComponent<Button>();
-                        puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                        puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                        puzzleElement.AddComponent<Button>();
+                        puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                        puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                         // The finished mark turns on children 2 and 3. Child 3 is the lock box,
                         // and the code below then hides it again.
@@ -1405,7 +1405,7 @@ public class LoaderSlicica : MonoBehaviour
 
                         showLockBox = !true;
                         //LOCK BOX
-                        if (puzzleElement.transform.name.Contains("slika"))
+                        if (puzzleElement.name.Contains("slika"))
                         {
                             string lockedName = "Locked" + indexForLocked;
                             puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -1468,9 +1468,9 @@ public class LoaderSlicica : MonoBehaviour
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
                     puzzleElement.transform.localPosition = new Vector3(puzzleElement.transform.localPosition.x, puzzleElement.transform.localPosition.y, 40);
-                    puzzleElement.transform.gameObject.AddComponent<Button>();
-                    puzzleElement.transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-                    puzzleElement.transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
+                    puzzleElement.AddComponent<Button>();
+                    puzzleElement.GetComponent<Button>().transition = Selectable.Transition.None;
+                    puzzleElement.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnImage(puzzleElement.name); });
 
                     if (listOfPuzzles[index]._puzzleFinished)
                     {
@@ -1480,7 +1480,7 @@ public class LoaderSlicica : MonoBehaviour
 
                     showLockBox = !true;
                     //LOCK BOX
-                    if (puzzleElement.transform.name.Contains("slika"))
+                    if (puzzleElement.name.Contains("slika"))
                     {
                         string lockedName = "Locked" + indexForLocked;
                         puzzleElement.transform.GetChild(3).gameObject.name = lockedName;
@@ -1694,7 +1694,7 @@ public class LoaderSlicica : MonoBehaviour
             }
             else
             {
-                startController.transform.GetComponent<StartMenuChooseController>().InitializeStartmenuScreen();
+                startController.GetComponent<StartMenuChooseController>().InitializeStartmenuScreen();
                 startController.transform.GetChild(0).gameObject.SetActive(true);
             }
             Debug.Log("SETOVAJ SPTRAJ VELIKE SLIKE U DownloadLargeImage");
@@ -1946,8 +1946,8 @@ public class LoaderSlicica : MonoBehaviour
             try
             {
                 Debug.Log("<color=yellow>PODESI CREDITS 2</color>");
-                GameObject creditsScreen = GameObject.Find("CreditsCanvas").transform.GetChild(0).transform.gameObject;
-                creditsScreen.transform.GetComponent<Credits>().SetCreditsOnline();
+                GameObject creditsScreen = GameObject.Find("CreditsCanvas").transform.GetChild(0).gameObject;
+                creditsScreen.GetComponent<Credits>().SetCreditsOnline();
             }
             catch (Exception e)
             {
@@ -2298,7 +2298,7 @@ public class LoaderSlicica : MonoBehaviour
                 myNativeAdHolder.AddComponent<SetUpBoxField>();
                 myNativeAdHolder.transform.GetChild(5).gameObject.name = "AdHeader0";
                 myNativeAdHolder.transform.GetChild(6).gameObject.name = "AdContent0";
-                myNativeAdHolder.GetComponent<SetUpBoxField>().emptyGameObject = empty.gameObject;
+                myNativeAdHolder.GetComponent<SetUpBoxField>().emptyGameObject = empty;
             }
             else if (index == 4)
             {
@@ -2307,7 +2307,7 @@ public class LoaderSlicica : MonoBehaviour
                 myNativeAdHolder.AddComponent<SetUpBoxField1>();
                 myNativeAdHolder.transform.GetChild(5).gameObject.name = "AdHeader1";
                 myNativeAdHolder.transform.GetChild(6).gameObject.name = "AdContent1";
-                myNativeAdHolder.GetComponent<SetUpBoxField1>().emptyGameObject = empty.gameObject;
+                myNativeAdHolder.GetComponent<SetUpBoxField1>().emptyGameObject = empty;
             }
             else if (index == 8)
             {
@@ -2316,7 +2316,7 @@ public class LoaderSlicica : MonoBehaviour
                 myNativeAdHolder.AddComponent<SetUpBoxField2>();
                 myNativeAdHolder.transform.GetChild(5).gameObject.name = "AdHeader2";
                 myNativeAdHolder.transform.GetChild(6).gameObject.name = "AdContent2";
-                myNativeAdHolder.GetComponent<SetUpBoxField2>().emptyGameObject = empty.gameObject;
+                myNativeAdHolder.GetComponent<SetUpBoxField2>().emptyGameObject = empty;
             }
 
             empty.transform.SetParent(puzzleHolder.transform);
