@@ -294,10 +294,10 @@ public class LoaderSlicica : MonoBehaviour
         if (!File.Exists(defaultShareImagePath))
         {
             Texture2D texture = (Texture2D)Resources.Load("default_share_image");
-            Texture2D readableText = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
-            readableText.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
-            readableText.Apply();
-            var bytes = readableText.EncodeToJPG();
+            Texture2D readableTexture = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
+            readableTexture.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
+            readableTexture.Apply();
+            var bytes = readableTexture.EncodeToJPG();
             File.WriteAllBytes(defaultShareImagePath, bytes);
         }
     }
@@ -581,9 +581,9 @@ public class LoaderSlicica : MonoBehaviour
         downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
     }
 
-    void SetPercentage(int i)
+    void SetPercentage(int percentage)
     {
-        progressBar.value = 1 * i;
+        progressBar.value = 1 * percentage;
     }
 
     /// <summary>
@@ -712,12 +712,12 @@ public class LoaderSlicica : MonoBehaviour
                         // place. Resources only has the first bundled images, so an index beyond
                         // them gives a null texture.
                         Texture2D texture = (Texture2D)Resources.Load("Images/slika" + i);
-                        Texture2D readableText = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
-                        readableText.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
-                        readableText.Apply();
-                        var bytes = readableText.EncodeToJPG();
+                        Texture2D readableTexture = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
+                        readableTexture.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
+                        readableTexture.Apply();
+                        var bytes = readableTexture.EncodeToJPG();
                         File.WriteAllBytes(path, bytes);
-                        Sprite _puzzleSprite = Sprite.Create(readableText, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
+                        Sprite _puzzleSprite = Sprite.Create(readableTexture, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
 
                         int id = i;
                         GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
@@ -781,7 +781,7 @@ public class LoaderSlicica : MonoBehaviour
 
         // Every entry must be downloaded, including any list slots beyond the JSON count, or the
         // completed state is not saved.
-        var allSmallImagesDownloaded = listOfPuzzles.All(listOfPuzzles => listOfPuzzles._smallImageDownloaded);
+        var allSmallImagesDownloaded = listOfPuzzles.All(puzzle => puzzle._smallImageDownloaded);
 
         if (allSmallImagesDownloaded)
         {
@@ -963,7 +963,7 @@ public class LoaderSlicica : MonoBehaviour
             }
         }
 
-        var allSmallImagesDownloaded = listOfPuzzles.All(listOfPuzzles => listOfPuzzles._smallImageDownloaded);
+        var allSmallImagesDownloaded = listOfPuzzles.All(puzzle => puzzle._smallImageDownloaded);
         if (allSmallImagesDownloaded)
         {
             Podesavanja.zavrseno_skidanje_malih_slicica = true;
@@ -1118,10 +1118,10 @@ public class LoaderSlicica : MonoBehaviour
         if (!File.Exists(pathForLargeImage))
         {
             Texture2D texture = (Texture2D)Resources.Load("Images/slika" + imageIndex);
-            Texture2D readableText = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
-            readableText.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
-            readableText.Apply();
-            var bytes = readableText.EncodeToJPG();
+            Texture2D readableTexture = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
+            readableTexture.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
+            readableTexture.Apply();
+            var bytes = readableTexture.EncodeToJPG();
             File.WriteAllBytes(pathForLargeImage, bytes);
             Debug.Log("SACUVAO VELIKU SLIKU: " + imageIndex);
         }
@@ -1130,10 +1130,10 @@ public class LoaderSlicica : MonoBehaviour
         if (!File.Exists(pathForSmallImage))
         {
             Texture2D texture = (Texture2D)Resources.Load("Images/slika" + imageIndex);
-            Texture2D readableText = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
-            readableText.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
-            readableText.Apply();
-            var bytes = readableText.EncodeToJPG();
+            Texture2D readableTexture = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
+            readableTexture.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels(0, 0, texture.width, texture.height));
+            readableTexture.Apply();
+            var bytes = readableTexture.EncodeToJPG();
             File.WriteAllBytes(pathForSmallImage, bytes);
             Debug.Log("SACUVAO MALU SLIKU: " + imageIndex);
         }
@@ -1921,11 +1921,11 @@ public class LoaderSlicica : MonoBehaviour
 
                 if (id != -1)
                 {
-                    var gameobject = GameObject.Find("slika" + id);
-                    if (gameobject != null)
+                    var puzzleElement = GameObject.Find("slika" + id);
+                    if (puzzleElement != null)
                     {
-                        Debug.Log("ZAVRSENA: " + gameobject.name);
-                        gameobject.transform.GetChild(2).transform.gameObject.SetActive(true);
+                        Debug.Log("ZAVRSENA: " + puzzleElement.name);
+                        puzzleElement.transform.GetChild(2).transform.gameObject.SetActive(true);
                     }
                 }
             }
@@ -2113,14 +2113,14 @@ public class LoaderSlicica : MonoBehaviour
         for (int i = 0; i < sizeOfJSONList; i++)
         {
             string eventName = _jsonNodeObject[0][i]["event|name"].Value.ToString();
-            string parameters = _jsonNodeObject[0][i]["occurrences"].Value;
+            string occurrences = _jsonNodeObject[0][i]["occurrences"].Value;
             // Check weathever it includes solved id puzzle event
             if (eventName.Contains("Solved puzzle"))
             {
                 // parse puzzle id
                 int puzzleId = int.Parse(Regex.Match(eventName, @"\d+").Value);
                 // parse puzzle occurances
-                int puzzleOccurrences = int.Parse(Regex.Match(parameters, @"\d+").Value);
+                int puzzleOccurrences = int.Parse(Regex.Match(occurrences, @"\d+").Value);
 
                 //Set PlayerPrefs value
                 SetPrefsSortKeyValue(puzzleId, puzzleOccurrences);
