@@ -2112,7 +2112,7 @@ public class LoaderSlicica : MonoBehaviour
         
         for (int i = 0; i < sizeOfJSONList; i++)
         {
-            string eventName = _jsonNodeObject[0][i]["event|name"].Value.ToString();
+            string eventName = _jsonNodeObject[0][i]["event|name"].Value;
             string occurrences = _jsonNodeObject[0][i]["occurrences"].Value;
             // Check weathever it includes solved id puzzle event
             if (eventName.Contains("Solved puzzle"))
