@@ -138,14 +138,14 @@ public class SetUpBanner : MonoBehaviour
                         // to make room; otherwise they return to 0.
                         scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 200);
                         loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 200);
-                        _nativeAd.transform.gameObject.SetActive(false);
+                        _nativeAd.SetActive(false);
                     }
                     else if (nativeAdManager._instanca.bannerType == "nema")
                     {
                         Debug.Log("upao ovde 2");
                         scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                         loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                        _nativeAd.transform.gameObject.SetActive(false);
+                        _nativeAd.SetActive(false);
                     }
                 }
                 else if (!hasRegularBanner && !hasNativeBanner)
@@ -153,14 +153,14 @@ public class SetUpBanner : MonoBehaviour
                     Debug.Log("upao ovde 3");
                     scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                     loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                    _nativeAd.transform.gameObject.SetActive(false);
+                    _nativeAd.SetActive(false);
                 }
             } else
             {
                 Debug.Log("upao ovde 2");
                 scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                 loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                _nativeAd.transform.gameObject.SetActive(false);
+                _nativeAd.SetActive(false);
             }
         }
     }
