@@ -76,13 +76,12 @@ public class SetUpBanner : MonoBehaviour
                 {
                     if (nativeAdManager._instanca.bannerType == "imaNativeBanner")
                     {
-                        string str = string.Empty;
                         // Impression event name sent to Firebase through Komunikacija for the
                         // game-page native banner.
-                        str = "nt_banner_gp_imp";
+                        string impressionEvent = "nt_banner_gp_imp";
                         nativeAdImage = _nativeAd.transform.GetChild(4).gameObject.GetComponent<RawImage>();
 
-                        Komunikacija._instance.LogOnFirebaseNativeAdImpression(str);
+                        Komunikacija._instance.LogOnFirebaseNativeAdImpression(impressionEvent);
                         _nativeAd.transform.GetChild(2).gameObject.SetActive(true);
                         headline.text = nativeAdManager.adtitle5;
                         descriptionLine.text = nativeAdManager.adDescription5;
