@@ -91,10 +91,10 @@ public class SetUpBanner : MonoBehaviour
                         nativeAdManager.putanjaDoLogoa5 = Application.persistentDataPath + "/NativeAdImage/logo5.png";
                         byte[] bytes;
 
-                        string path4 = nativeAdManager.putanjaDoLogoa5;
-                        if (System.IO.File.Exists(path4))
+                        string logoPath = nativeAdManager.putanjaDoLogoa5;
+                        if (System.IO.File.Exists(logoPath))
                         {
-                            bytes = System.IO.File.ReadAllBytes(path4);
+                            bytes = System.IO.File.ReadAllBytes(logoPath);
                             // The previous banner's texture is destroyed first.
                             Destroy(tex);
                             tex = new Texture2D(135, 135);
