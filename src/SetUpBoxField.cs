@@ -37,10 +37,10 @@ public class SetUpBoxField : MonoBehaviour
             GameObject _naviveAd = GameObject.Find("nativeAdContentHolder0");
             if (_naviveAd != null)
             {
-                headline = _naviveAd.transform.GetChild(5).transform.GetComponent<Text>();
-                descriptionLine = _naviveAd.transform.GetChild(6).transform.GetComponent<Text>();
-                calltoActionLine = _naviveAd.transform.GetChild(4).GetChild(0).transform.GetComponent<Text>();
-                nativeAdIcon = _naviveAd.transform.GetChild(3).transform.GetComponent<RawImage>();
+                headline = _naviveAd.transform.GetChild(5).GetComponent<Text>();
+                descriptionLine = _naviveAd.transform.GetChild(6).GetComponent<Text>();
+                calltoActionLine = _naviveAd.transform.GetChild(4).GetChild(0).GetComponent<Text>();
+                nativeAdIcon = _naviveAd.transform.GetChild(3).GetComponent<RawImage>();
                 // Runs after the text fields are found above, because ActivateNativeAd writes to
                 // them.
                 ActivateNativeAd(nativeAdManager._instanca.hasNativeAdLoaded);
