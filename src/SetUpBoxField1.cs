@@ -39,10 +39,10 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 // These references must be cached before ActivateNativeAd runs, because it writes
                 // into them straight away.
-                headline = tmpGameObject.transform.transform.GetChild(5).transform.GetComponent<Text>();
-                descriptionLine = tmpGameObject.transform.transform.GetChild(6).transform.GetComponent<Text>();
-                calltoActionLine = tmpGameObject.transform.transform.GetChild(4).GetChild(0).transform.GetComponent<Text>();
-                nativeAdIcon = tmpGameObject.transform.transform.GetChild(3).transform.GetComponent<RawImage>();
+                headline = tmpGameObject.transform.GetChild(5).GetComponent<Text>();
+                descriptionLine = tmpGameObject.transform.GetChild(6).GetComponent<Text>();
+                calltoActionLine = tmpGameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>();
+                nativeAdIcon = tmpGameObject.transform.GetChild(3).GetComponent<RawImage>();
 
                 // This can deactivate this very object while it is still being enabled, for
                 // example when offline. The button wiring below still runs afterwards.
