@@ -37,10 +37,10 @@ public class SetUpBoxField2 : MonoBehaviour {
             if(tmpGameObject != null){
 
                 // Cached before ActivateNativeAd, which assigns text and texture to these at once.
-                headline = tmpGameObject.transform.transform.GetChild(5).transform.GetComponent<Text>();
-                descriptionLine = tmpGameObject.transform.transform.GetChild(6).transform.GetComponent<Text>();
-                calltoActionLine = tmpGameObject.transform.transform.GetChild(4).GetChild(0).transform.GetComponent<Text>();
-                nativeAdIcon = tmpGameObject.transform.transform.GetChild(3).transform.GetComponent<RawImage>();
+                headline = tmpGameObject.transform.GetChild(5).GetComponent<Text>();
+                descriptionLine = tmpGameObject.transform.GetChild(6).GetComponent<Text>();
+                calltoActionLine = tmpGameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>();
+                nativeAdIcon = tmpGameObject.transform.GetChild(3).GetComponent<RawImage>();
 
                 // Uses the third ad slot. This call may switch this object off mid-enable, while
                 // the wiring below still runs.
