@@ -38,11 +38,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 				// The widget lookups rely on a fixed hierarchy: under child 0, child 0 holds
 				// headline (0), description (1), icon (2), image (3) and info (5); child 1 is the
 				// install button, whose child 2 is its label.
-				headline = GalleryCanvas.transform.GetChild(0).GetChild(0).GetChild(0).transform.GetComponent <Text> ();
-				descriptionLine = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).transform.GetComponent <Text> ();
-				calltoActionLine = GalleryCanvas.transform.GetChild (0).GetChild (1).GetChild (2).transform.GetComponent <Text> ();
-				nativeAdIcon = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).transform.GetComponent <RawImage> ();
-				nativeAdImage = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).transform.GetComponent <Image> ();
+				headline = GalleryCanvas.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent <Text> ();
+				descriptionLine = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).GetComponent <Text> ();
+				calltoActionLine = GalleryCanvas.transform.GetChild (0).GetChild (1).GetChild (2).GetComponent <Text> ();
+				nativeAdIcon = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).GetComponent <RawImage> ();
+				nativeAdImage = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).GetComponent <Image> ();
 
 				Debug.Log ("+++++ HEADLINE: " + headline.text);
 				Debug.Log ("+++++ DESCRIPTION LINE: " + descriptionLine.text);
@@ -158,11 +158,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 			if (canvasCheck != null) {
 
-				headline = canvasCheck.transform.GetChild(0).GetChild(0).transform.gameObject.GetComponent <Text> ();
-				descriptionLine = canvasCheck.transform.GetChild (0).GetChild (1).transform.gameObject.GetComponent <Text> ();
-				calltoActionLine = canvasCheck.transform.GetChild (1).GetChild (2).transform.gameObject.GetComponent <Text> ();
-				nativeAdIcon = canvasCheck.transform.GetChild (0).GetChild (2).transform.gameObject.GetComponent <RawImage> ();
-				nativeAdImage = canvasCheck.transform.GetChild (0).GetChild (3).transform.gameObject.GetComponent <Image> ();
+				headline = canvasCheck.transform.GetChild(0).GetChild(0).GetComponent <Text> ();
+				descriptionLine = canvasCheck.transform.GetChild (0).GetChild (1).GetComponent <Text> ();
+				calltoActionLine = canvasCheck.transform.GetChild (1).GetChild (2).GetComponent <Text> ();
+				nativeAdIcon = canvasCheck.transform.GetChild (0).GetChild (2).GetComponent <RawImage> ();
+				nativeAdImage = canvasCheck.transform.GetChild (0).GetChild (3).GetComponent <Image> ();
 
 				ActivateNativeAd (nativeAdManager._instanca.hasNativeAdLoaded4);
 
@@ -287,12 +287,12 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 				if (sceneName == "02. GalleryPage") {
 					// GameObject.Find returns null for a missing or inactive object, and the
-					// chained .transform then throws.
-					nativAdieCanvas = GameObject.Find ("NativeIntestitialCanvas").transform.gameObject;
+					// .transform that follows then throws.
+					nativAdieCanvas = GameObject.Find ("NativeIntestitialCanvas");
 					eventNaziv = "nt_int_ulaz_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (2).transform
+					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (3).transform
+					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 				}
 
@@ -300,11 +300,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 
 				if (sceneName == "04. ShareScreen") {
-					nativAdieCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).transform.gameObject;
+					nativAdieCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).gameObject;
 					eventNaziv = "nt_int_shareEkran_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (2).transform
+					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (3).transform
+					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 					
 					// On the share screen the block is reactivated here because the hide branch
@@ -366,11 +366,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 			} else {
 				if (sceneName == "02. GalleryPage") {
 					GameObject GalleryCanvas = GameObject.Find ("NativeIntestitialCanvas");
-					GalleryCanvas.transform.GetChild (0).transform.gameObject.SetActive (false);
+					GalleryCanvas.transform.GetChild (0).gameObject.SetActive (false);
 				}
 				if (sceneName == "04. ShareScreen") {
 					GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-					canvasCheck.transform.GetChild (2).transform.gameObject.SetActive (false);
+					canvasCheck.transform.GetChild (2).gameObject.SetActive (false);
 
 				}
 			}
@@ -379,12 +379,12 @@ public class SetUpBoxField4 : MonoBehaviour {
 		} else {
 			if (sceneName == "02. GalleryPage") {
 				GameObject GalleryCanvas = GameObject.Find ("NativeIntestitialCanvas");
-				GalleryCanvas.transform.GetChild (0).transform.gameObject.SetActive (false);
+				GalleryCanvas.transform.GetChild (0).gameObject.SetActive (false);
 			}
 
 			if (sceneName == "04. ShareScreen") {
 				GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-				canvasCheck.transform.GetChild (2).transform.gameObject.SetActive (false);
+				canvasCheck.transform.GetChild (2).gameObject.SetActive (false);
 
 			}
 		}
