@@ -151,10 +151,10 @@ public class SetUpBoxField4 : MonoBehaviour {
 		// Here the ad block is child 2 of the share canvas, one level shallower than on the
 		// gallery screen, so every index path is one GetChild shorter.
 		if (sceneName == "04. ShareScreen") {
-			GameObject GalleryCanvas = GameObject.Find ("ShareScreenCanvas");
+			GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
 			// GetChild throws when the index is out of range rather than returning null, so the
 			// null check that follows only guards a destroyed object.
-			GameObject canvasCheck = GalleryCanvas.transform.GetChild (2).gameObject;
+			GameObject canvasCheck = shareCanvas.transform.GetChild (2).gameObject;
 
 			if (canvasCheck != null) {
 
@@ -369,8 +369,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 					GalleryCanvas.transform.GetChild (0).gameObject.SetActive (false);
 				}
 				if (sceneName == "04. ShareScreen") {
-					GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-					canvasCheck.transform.GetChild (2).gameObject.SetActive (false);
+					GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
+					shareCanvas.transform.GetChild (2).gameObject.SetActive (false);
 
 				}
 			}
@@ -383,8 +383,8 @@ public class SetUpBoxField4 : MonoBehaviour {
 			}
 
 			if (sceneName == "04. ShareScreen") {
-				GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-				canvasCheck.transform.GetChild (2).gameObject.SetActive (false);
+				GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
+				shareCanvas.transform.GetChild (2).gameObject.SetActive (false);
 
 			}
 		}
