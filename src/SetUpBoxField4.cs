@@ -282,17 +282,17 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 			if (activeState) {
 				string eventNaziv = string.Empty;
-				GameObject nativAdieCanvas = null;
+				GameObject nativeAdCanvas = null;
 
 
 				if (sceneName == "02. GalleryPage") {
 					// GameObject.Find returns null for a missing or inactive object, and the
 					// .transform that follows then throws.
-					nativAdieCanvas = GameObject.Find ("NativeIntestitialCanvas");
+					nativeAdCanvas = GameObject.Find ("NativeIntestitialCanvas");
 					eventNaziv = "nt_int_ulaz_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (2)
+					nativeAdIcon = nativeAdCanvas.transform.GetChild (0).GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (3)
+					nativeAdImage = nativeAdCanvas.transform.GetChild (0).GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 				}
 
@@ -300,17 +300,17 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 
 				if (sceneName == "04. ShareScreen") {
-					nativAdieCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).gameObject;
+					nativeAdCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).gameObject;
 					eventNaziv = "nt_int_shareEkran_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (2)
+					nativeAdIcon = nativeAdCanvas.transform.GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (3)
+					nativeAdImage = nativeAdCanvas.transform.GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 					
 					// On the share screen the block is reactivated here because the hide branch
 					// deactivates this same object; on the gallery screen the hide branch
 					// deactivates child 0, which is never reactivated here.
-					nativAdieCanvas.SetActive (true);
+					nativeAdCanvas.SetActive (true);
 				}
 
 				// The impression is logged before the assets load, so it is counted even if a file
