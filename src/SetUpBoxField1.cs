@@ -29,9 +29,9 @@ public class SetUpBoxField1 : MonoBehaviour {
 
     private void OnEnable()
     {
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
         // Only the gallery scene holds this box, so other scenes leave the cached fields unset.
-        if(str == "02. GalleryPage")
+        if(sceneName == "02. GalleryPage")
         {
             GameObject tmpGameObject = GameObject.Find("nativeAdContentHolder1");
 
@@ -132,10 +132,10 @@ public class SetUpBoxField1 : MonoBehaviour {
         public void ActivateNativeAd(bool activeState)
     {
 
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
 
         // Offline, or in any other scene, the whole box and its placeholder are hidden.
-        if(Podesavanja.isOnline() && str == "02. GalleryPage") {
+        if(Podesavanja.isOnline() && sceneName == "02. GalleryPage") {
 
             this.gameObject.SetActive(true);
 
