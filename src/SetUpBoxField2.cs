@@ -28,9 +28,9 @@ public class SetUpBoxField2 : MonoBehaviour {
 
     private void OnEnable()
     {
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
         // Outside the gallery scene nothing is cached or wired.
-        if(str == "02. GalleryPage")
+        if(sceneName == "02. GalleryPage")
         {
             GameObject tmpGameObject = GameObject.Find("nativeAdContentHolder2");
 
@@ -128,10 +128,10 @@ public class SetUpBoxField2 : MonoBehaviour {
         public void ActivateNativeAd(bool activeState)
     {
 
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
 
         // Offline, or in any other scene, both this box and its placeholder are hidden.
-        if(Podesavanja.isOnline() && str == "02. GalleryPage") {
+        if(Podesavanja.isOnline() && sceneName == "02. GalleryPage") {
 
             this.gameObject.SetActive(true);
 
