@@ -213,13 +213,13 @@ public class GalleryPhotoContainer : MonoBehaviour
     /// <summary>
     /// Dims the button's first child to 75% grey for half a second, then restores full white.
     /// </summary>
-    IEnumerator ShowButtonPressedState(Transform clickedGameObject)
+    IEnumerator ShowButtonPressedState(Transform clickedButton)
     {
         var colorValue = .75f;
-        clickedGameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(colorValue, colorValue, colorValue, 1);
+        clickedButton.GetChild(0).GetComponent<Image>().color = new Color(colorValue, colorValue, colorValue, 1);
         yield return new WaitForSeconds(.5f);
         colorValue = 1f;
-        clickedGameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(colorValue, colorValue, colorValue, 1);
+        clickedButton.GetChild(0).GetComponent<Image>().color = new Color(colorValue, colorValue, colorValue, 1);
     }
 
     public void ShowNativeInterstitial()
@@ -227,7 +227,7 @@ public class GalleryPhotoContainer : MonoBehaviour
         SetSplashElements();
         // The native ad screen is this object's parent's third child; the three methods below hide
         // the same one.
-        this.gameObject.transform.parent.GetChild(2).transform.gameObject.SetActive(true);
+        this.gameObject.transform.parent.GetChild(2).gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -237,7 +237,7 @@ public class GalleryPhotoContainer : MonoBehaviour
     public void ClickedOnInstall()
     {
         Komunikacija._instance.OpenNativeAdInterstitial();
-        this.gameObject.transform.parent.GetChild(2).transform.gameObject.SetActive(false);
+        this.gameObject.transform.parent.GetChild(2).gameObject.SetActive(false);
         if (nextFunction == "setAsWallpaper")
         {
             PodesiScenu.instanca.KliknutoNaSetAsWallpaper();
@@ -249,7 +249,7 @@ public class GalleryPhotoContainer : MonoBehaviour
 
     public void ClickedOnTapToContinue()
     {
-        this.gameObject.transform.parent.GetChild(2).transform.gameObject.SetActive(false);
+        this.gameObject.transform.parent.GetChild(2).gameObject.SetActive(false);
         Debug.Log("SET AS WALLPAPER NEXT FUNCTION: " + nextFunction);
         if (nextFunction == "setAsWallpaper")
         {
@@ -264,7 +264,7 @@ public class GalleryPhotoContainer : MonoBehaviour
 
     public void HideNativeLastScreen()
     {
-        this.gameObject.transform.parent.GetChild(2).transform.gameObject.SetActive(false);
+        this.gameObject.transform.parent.GetChild(2).gameObject.SetActive(false);
     }
 
     /// <summary>
