@@ -83,7 +83,7 @@ public class GalleryPhotoContainer : MonoBehaviour
 
     private void UcitajSliku()
     {
-        Sprite pom = new Sprite();
+        Sprite puzzleSprite = new Sprite();
 
         string linkPuzzlePhoto = string.Empty;
         // The puzzle index is saved as a string, so a non-numeric value throws here.
@@ -94,7 +94,7 @@ public class GalleryPhotoContainer : MonoBehaviour
         {
             Texture2D loadedTexture = (Texture2D)Resources.Load("Images/" + "slika" + indexPuzzle);
             // The rect must match the texture size, or Sprite.Create fails.
-            pom = Sprite.Create(loadedTexture, new Rect(0.0f, 0.0f, 512f, 512f), new Vector2(0.5f, 0.5f));
+            puzzleSprite = Sprite.Create(loadedTexture, new Rect(0.0f, 0.0f, 512f, 512f), new Vector2(0.5f, 0.5f));
         }
         else
         {
@@ -104,7 +104,7 @@ public class GalleryPhotoContainer : MonoBehaviour
                 Debug.Log("POSTOJI SLIKA SA INDEKSOM: " + indexPuzzle);
                 linkPuzzlePhoto = Application.persistentDataPath + Podesavanja.ime_foldera + Podesavanja.ime_foldera_slike + "/pic_" + indexPuzzle + ".jpg";
                 Texture2D loadedTexture = LoadJPG(linkPuzzlePhoto);
-                pom = Sprite.Create(loadedTexture, new Rect(0.0f, 0.0f, 1024f, 1024f), new Vector2(0.5f, 0.5f));
+                puzzleSprite = Sprite.Create(loadedTexture, new Rect(0.0f, 0.0f, 1024f, 1024f), new Vector2(0.5f, 0.5f));
 
             }
         }
@@ -112,7 +112,7 @@ public class GalleryPhotoContainer : MonoBehaviour
         // this screen.
         LoaderSlicica.listOfPuzzles[indexPuzzle]._puzzleFinished = true;
         LoaderSlicica.Loader.SaveAllToPlayerPrefs();
-        gallerySetPhoto.sprite = pom;
+        gallerySetPhoto.sprite = puzzleSprite;
         Debug.Log("UCITAO SLIKU");
     }
 
