@@ -44,13 +44,13 @@ public class InternetDialog : MonoBehaviour
     /// </summary>
     public void ShowNoInternetDialog()
     {
-        GameObject.Find("InternetDialogCanvas").transform.GetChild(0).transform.gameObject.SetActive(true);
+        GameObject.Find("InternetDialogCanvas").transform.GetChild(0).gameObject.SetActive(true);
         noInternetVisible = true;
     }
 
     public void HideNoInternetDialog()
     {
-        GameObject.Find("InternetDialogCanvas").transform.GetChild(0).transform.gameObject.SetActive(false);
+        GameObject.Find("InternetDialogCanvas").transform.GetChild(0).gameObject.SetActive(false);
         noInternetVisible = false;
         if (_scrollRect == null)
         {
@@ -86,7 +86,7 @@ public class InternetDialog : MonoBehaviour
         }
         _scrollRect.enabled = true;
         PodesiScenu.instanca.audioSrc.PlaySoundEfect(PodesiScenu.instanca.mEffect);
-        GameObject canvas = GameObject.Find("Canvas").transform.gameObject;
+        GameObject canvas = GameObject.Find("Canvas");
          
             canvas.transform.GetChild(0).gameObject.SetActive(true);
     
