@@ -135,7 +135,7 @@ public class SettingsScript : MonoBehaviour {
         else
         {
             // Uses the static dialog on Loader, not a field of this script.
-            Loader.noInternetDialog.transform.GetChild(0).transform.gameObject.SetActive(true);
+            Loader.noInternetDialog.transform.GetChild(0).gameObject.SetActive(true);
         }
     }
 
@@ -154,6 +154,6 @@ public class SettingsScript : MonoBehaviour {
 		// Toggles the hamburger menu, then hides its start holder before showing the credits.
 		hamburgerMenu.ClickedOnHamburger();
 		hamburgerMenu._StartMenuHolderScreen.gameObject.SetActive(false);
-		creditsScreen.transform.GetChild(0).transform.gameObject.SetActive(true);
+		creditsScreen.transform.GetChild(0).gameObject.SetActive(true);
 	}
 }
