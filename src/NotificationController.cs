@@ -24,7 +24,7 @@ public class NotificationController : MonoBehaviour {
 
 	public void ScheduleAllNotifs() {
 
-		GameObject xml = GameObject.Find ("Localization").transform.gameObject;
+		GameObject xml = GameObject.Find ("Localization");
 
 		var dayOfWeek = System.DateTime.Now.DayOfWeek;
 
@@ -36,12 +36,12 @@ public class NotificationController : MonoBehaviour {
 			int vreme = 259200; // 3 days
 
 			SqueduleNotif (EVERYDAY_NOTIF_ID, 
-				xml.transform.GetComponent <xmlParser> ().VratiMiTekst (sutradanja), vreme);
+				xml.GetComponent <xmlParser> ().VratiMiTekst (sutradanja), vreme);
 
 			TIME_FOR_SATURDAY_NOTIF = 604800; // 7 days
 			int subotnja = GetRandomNumber ();
 			SqueduleNotif (SATURDAY_NOTIF_ID, 
-				xml.transform.GetComponent <xmlParser> ().VratiMiTekst (subotnja), TIME_FOR_SATURDAY_NOTIF);
+				xml.GetComponent <xmlParser> ().VratiMiTekst (subotnja), TIME_FOR_SATURDAY_NOTIF);
 
 			Komunikacija._instance.LogOnFirebase ("notif_" + sutradanja + "_Prikazana");
 
@@ -57,7 +57,7 @@ public class NotificationController : MonoBehaviour {
 
 			PlayerPrefs.SetInt ("lastRandomNumberForDailyNotification", dnevnaPoruka);
 
-			SqueduleNotif (EVERYDAY_NOTIF_ID, xml.transform.GetComponent <xmlParser> ().VratiMiTekst (dnevnaPoruka),
+			SqueduleNotif (EVERYDAY_NOTIF_ID, xml.GetComponent <xmlParser> ().VratiMiTekst (dnevnaPoruka),
 				TIME_FOR_DAILY_NOTIF);
 
 			// These are the offsets to Saturday: Monday 5 days = 432000 s, Thursday 2 days, Saturday
@@ -87,7 +87,7 @@ public class NotificationController : MonoBehaviour {
 			}
 
 			int secondNumber = GetRandomNumber ();
-			SqueduleNotif (SATURDAY_NOTIF_ID, xml.transform.GetComponent <xmlParser> ().VratiMiTekst (secondNumber), TIME_FOR_SATURDAY_NOTIF);
+			SqueduleNotif (SATURDAY_NOTIF_ID, xml.GetComponent <xmlParser> ().VratiMiTekst (secondNumber), TIME_FOR_SATURDAY_NOTIF);
 			Komunikacija._instance.LogOnFirebase ("notif_" + dnevnaPoruka + "_Prikazana");
 		}
 
