@@ -12,10 +12,8 @@ public class Credits : MonoBehaviour
     {
         _galleryScene.hamburgerMenuButton.SetActive(false);
         _galleryScene.backButton.SetActive(true);
-        string allData = creditsContetn.text;
-        allData = string.Empty;
         // Falls back to an empty string when nothing is saved, which shows only the music credits.
-        string key = PlayerPrefs.GetString("creditsText", allData);
+        string key = PlayerPrefs.GetString("creditsText", string.Empty);
         Debug.Log("ALL TEXT: " + key);
         string pom1 = string.Empty;
         string pom2 = string.Empty;
@@ -40,8 +38,6 @@ public class Credits : MonoBehaviour
 
     public void SetCreditsOnline()
     {
-        string allData = creditsContetn.text;
-        allData = string.Empty;
         // Same split as OnEnable, run again after new credits text has been saved.
         string key = PlayerPrefs.GetString("creditsText");
         Debug.Log(key.Length);
