@@ -250,7 +250,7 @@ public class xmlParser : MonoBehaviour
             }
             // The first attribute of the node is the scale, written with a dot whatever the device's
             // culture.
-            velicina = float.Parse(xmldoc.FirstChild.ChildNodes[texts[i].xmlIndex].Attributes[0].Value.ToString(), CultureInfo.InvariantCulture);
+            velicina = float.Parse(xmldoc.FirstChild.ChildNodes[texts[i].xmlIndex].Attributes[0].Value, CultureInfo.InvariantCulture);
 
             texts[i].textScale = velicina;
             texts[i].textTransform.localScale = new Vector3(velicina, velicina, velicina);
@@ -331,7 +331,7 @@ public class xmlParser : MonoBehaviour
 
         XmlNode node = xmldoc.FirstChild;
 
-        velicina = float.Parse(xmldoc.FirstChild.ChildNodes[arg].Attributes[0].Value.ToString(), CultureInfo.InvariantCulture);
+        velicina = float.Parse(xmldoc.FirstChild.ChildNodes[arg].Attributes[0].Value, CultureInfo.InvariantCulture);
         string miTekst = node.ChildNodes[arg].InnerText;
 
         Debug.Log("Tekst je " + miTekst);
