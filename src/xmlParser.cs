@@ -144,12 +144,12 @@ public class xmlParser : MonoBehaviour
 
         // The root is taken as the first node, so the file must not begin with an XML declaration
         // or comment.
-        XmlNode hekuj = xmldoc.FirstChild;
+        XmlNode node = xmldoc.FirstChild;
 
         string[] stores = new string[xmldoc.FirstChild.ChildNodes.Count];
         for (int i = 0; i < stores.Length; i++)
         {
-            stores[i] = hekuj.ChildNodes[i].InnerText;
+            stores[i] = node.ChildNodes[i].InnerText;
         }
 
         string imeJezika = PlayerPrefs.GetString("currentLanguage");
