@@ -14,7 +14,7 @@ public class AudioScript : MonoBehaviour {
 		DontDestroyOnLoad (this);
 		// This component needs an AudioSource on the same object; GetComponent returns null
 		// without one.
-		adSound = GetComponent <AudioSource> ().GetComponent<AudioSource> ();
+		adSound = GetComponent <AudioSource> ();
 		adSound.clip = backgroundMusic;
 	}
 
