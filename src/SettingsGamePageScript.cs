@@ -125,7 +125,7 @@ public class SettingsGamePageScript : MonoBehaviour {
 		// Brings up the HUD and puzzle holder for preview and hides this settings panel; child
 		// indexes depend on the scene layout.
 		ScreenController.instanca.ClickedOnPreview();
-		var HudCanvas = GameObject.Find("HudCanvas").transform.gameObject;
+		var HudCanvas = GameObject.Find("HudCanvas");
 
         HudCanvas.transform.GetChild(1).transform.gameObject.SetActive(true);
 		HudCanvas.transform.GetChild(0).transform.GetChild(0).transform.gameObject.SetActive(true);
@@ -135,7 +135,7 @@ public class SettingsGamePageScript : MonoBehaviour {
 
 
 		GameObject.Find("PuzzleHolderCanvas").transform.GetChild(0).transform.gameObject.SetActive(true);
-		transform.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	// Change number of pieces
