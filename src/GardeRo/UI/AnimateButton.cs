@@ -25,8 +25,7 @@ namespace GardeRo.UI
         {
             for (int i = 0; i < ListaDugmica.Length; i++)
             {
-                mButton tmp = new mButton(ListaDugmica[i], vremeAnimacije);
-                ListaZaAnimaciju.Add(tmp);
+                ListaZaAnimaciju.Add(new mButton(ListaDugmica[i], vremeAnimacije));
             }
 
         }
@@ -208,8 +207,7 @@ namespace GardeRo.UI
                 // Progress is normalized by the animation time; at 0.03 s a 60 fps frame adds
                 // about 0.56, so the animation takes about 2 frames. Lerp clamps values above 1.
                 timeProgres += +Time.deltaTime / vremeAnimacije;
-                Vector3 tmp = Vector3.Lerp(aFrom, aTo, timeProgres);
-                CONTENT.localScale = tmp;
+                CONTENT.localScale = Vector3.Lerp(aFrom, aTo, timeProgres);
 
                 if (timeProgres > 1)
                 {
