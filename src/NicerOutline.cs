@@ -96,10 +96,10 @@ public class NicerOutline : BaseMeshEffect
 	{
 		UIVertex item;
 		// Capacity is reserved up front so Add in the loop does not reallocate midway.
-		int num = verts.Count * 2;
-		if (verts.Capacity < num)
+		int neededCapacity = verts.Count * 2;
+		if (verts.Capacity < neededCapacity)
 		{
-			verts.Capacity = num;
+			verts.Capacity = neededCapacity;
 		}
 		for (int i = start; i < end; i++)
 		{
@@ -109,26 +109,24 @@ public class NicerOutline : BaseMeshEffect
 			position.x += x;
 			position.y += y;
 			item.position = position;
-			Color32 color2 = color;
+			Color32 shadowColor = color;
 			if (this.m_UseGraphicAlpha)
 			{
-				byte a = color2.a;
-				UIVertex original = verts[i];
 				// Scales the shadow alpha by the vertex alpha: 128 * 255 / 255 = 128, while a
 				// vertex alpha of 0 gives 0.
-				color2.a = (byte)((int)a * original.color.a / 255);
+				shadowColor.a = (byte)(shadowColor.a * verts[i].color.a / 255);
 			}
-			item.color = color2;
+			item.color = shadowColor;
 			verts[i] = item;
 		}
 	}
 
 	protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 	{
-		int num = verts.Count * 2;
-		if (verts.Capacity < num)
+		int neededCapacity = verts.Count * 2;
+		if (verts.Capacity < neededCapacity)
 		{
-			verts.Capacity = num;
+			verts.Capacity = neededCapacity;
 		}
 		this.ApplyShadowZeroAlloc(verts, color, start, end, x, y);
 	}
@@ -142,15 +140,15 @@ public class NicerOutline : BaseMeshEffect
 		List<UIVertex> list = new List<UIVertex>();
 		vh.GetUIVertexStream(list);
 		Text component = base.GetComponent<Text>();
-		float num = 1f;
+		float distanceScale = 1f;
 		if (component && component.resizeTextForBestFit)
 		{
 			// With best fit the offset shrinks with the chosen size: used size 20 and max size 41
 			// give 20/40 = 0.5.
-			num = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
+			distanceScale = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
 		}
-		float x = this.effectDistance.x * num;
-		float y = this.effectDistance.y * num;
+		float x = this.effectDistance.x * distanceScale;
+		float y = this.effectDistance.y * distanceScale;
 		int start = 0;
 		int count = list.Count;
 		this.ApplyShadow(list, this.effectColor, start, list.Count, x, y);
