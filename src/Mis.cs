@@ -22,7 +22,7 @@ public class Mis : MonoBehaviour
     IEnumerator TrepniPauza()
     {
         // The int overload of Random.Range excludes the maximum, so the pause is 3 or 4 seconds.
-        int _brojPauze = Mathf.FloorToInt(Random.Range(3, 5));
+        int _brojPauze = Random.Range(3, 5);
         yield return new WaitForSeconds(_brojPauze);
         // Trepni and TrepniPauza start each other in turn, so the blink loops for as long as the
         // object is active.
