@@ -1,4 +1,4 @@
-// Issue 8: native ads in the gallery, notifications, localization, host messages and sound (jobs 8, 10, 11, 17, 18).
+// Native ads in the gallery, notifications, localization, host messages and sound.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 3: the engine's core (scene loads, DontDestroyOnLoad, Invokes, mouse raycasts), through the game's own code.
+// The engine's core (scene loads, DontDestroyOnLoad, Invokes, mouse raycasts), through the game's own code.
 using System.Linq;
 using Android;
 using UnityEngine;

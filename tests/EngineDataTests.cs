@@ -1,4 +1,4 @@
-// Issue 4: the engine's data side and the activity stand-in, through the game's own code.
+// The engine's data side and the activity stand-in, through the game's own code.
 using System;
 using System.IO;
 using System.Linq;

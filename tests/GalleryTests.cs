@@ -1,4 +1,4 @@
-// Issues 6 and 7: the gallery's jobs (JOBS.md 1-7 and 9), through the example's scene and Driver.
+// The gallery, through the example's scene and Driver.
 using System;
 using System.IO;
 using System.Linq;
@@ -315,7 +315,7 @@ public class GalleryTests
         Assert.True(PlayerPrefsX.GetBool("GamePurchased"));
     }
 
-    // Rules the jobs rest on.
+    // Rules the gallery rests on.
 
     [Fact]
     public void ACatalogWithAHigherVersionAddsOnlyItsNewPicturesWithTheirCredits()

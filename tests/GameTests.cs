@@ -1,4 +1,4 @@
-// Issues 9 and 10: the game scene (jobs 12-15) and the share screen (job 16), through example's scenes.
+// The game scene and the share screen, through example's scenes.
 using System.IO;
 using System.Linq;
 using Android;
@@ -51,7 +51,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job12_PiecesDraggedToTheirPlacesFinishThePuzzle()
+    public void PiecesDraggedToTheirPlacesFinishThePuzzle()
     {
         OpenGame();
         Assert.Equal(16, Holder.childCount);
@@ -84,7 +84,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job13_HintPreviewAndTheCornerAndEdgeFilters()
+    public void HintPreviewAndTheCornerAndEdgeFilters()
     {
         // Seed 2 puts an inner piece first in the holder, so first in FindGameObjectsWithTag.
         OpenGame(seed: 2);
@@ -118,7 +118,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job14_SettingsPanelResetBackAndChangeNumberOfPieces()
+    public void SettingsPanelResetBackAndChangeNumberOfPieces()
     {
         OpenGame();
         Driver.Tap("HintButton");
@@ -162,7 +162,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job15_BannerFollowsUcitanNativeAd5()
+    public void BannerFollowsUcitanNativeAd5()
     {
         OpenGame(online: true);
         RectTransform scroll = (RectTransform)GameObject.Find("PuzzleScrollView").transform;
@@ -204,7 +204,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job16_FinishedPictureIsSavedWallpaperShareHomeAndPlayAgain()
+    public void FinishedPictureIsSavedWallpaperShareHomeAndPlayAgain()
     {
         OpenGame();
         Finish();
@@ -234,7 +234,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Job16_InterstitialsNativeAdAndNextGameOnline()
+    public void InterstitialsNativeAdAndNextGameOnline()
     {
         OpenGame(online: true);
         Driver.HostMessage("PodesiCallToAction", "4_Get it");

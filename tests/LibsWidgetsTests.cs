@@ -1,5 +1,5 @@
-// Issues 5 and 11: the Arabic text components, the saved puzzle arrays and the catalog as the game reads
-// them, and the small widgets (jobs 19-27), each hosted on objects built as a scene would build them.
+// The Arabic text components, the saved puzzle arrays and the catalog as the game reads
+// them, and the small widgets, each hosted on objects built as a scene would build them.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
