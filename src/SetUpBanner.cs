@@ -76,13 +76,12 @@ public class SetUpBanner : MonoBehaviour
                 {
                     if (nativeAdManager._instanca.bannerType == "imaNativeBanner")
                     {
-                        string str = string.Empty;
                         // Impression event name sent to Firebase through Komunikacija for the
                         // game-page native banner.
-                        str = "nt_banner_gp_imp";
+                        string impressionEvent = "nt_banner_gp_imp";
                         nativeAdImage = _nativeAd.transform.GetChild(4).gameObject.GetComponent<RawImage>();
 
-                        Komunikacija._instance.LogOnFirebaseNativeAdImpression(str);
+                        Komunikacija._instance.LogOnFirebaseNativeAdImpression(impressionEvent);
                         _nativeAd.transform.GetChild(2).gameObject.SetActive(true);
                         headline.text = nativeAdManager.adtitle5;
                         descriptionLine.text = nativeAdManager.adDescription5;
@@ -92,10 +91,10 @@ public class SetUpBanner : MonoBehaviour
                         nativeAdManager.putanjaDoLogoa5 = Application.persistentDataPath + "/NativeAdImage/logo5.png";
                         byte[] bytes;
 
-                        string path4 = nativeAdManager.putanjaDoLogoa5;
-                        if (System.IO.File.Exists(path4))
+                        string logoPath = nativeAdManager.putanjaDoLogoa5;
+                        if (System.IO.File.Exists(logoPath))
                         {
-                            bytes = System.IO.File.ReadAllBytes(path4);
+                            bytes = System.IO.File.ReadAllBytes(logoPath);
                             // The previous banner's texture is destroyed first.
                             Destroy(tex);
                             tex = new Texture2D(135, 135);
@@ -138,14 +137,14 @@ public class SetUpBanner : MonoBehaviour
                         // to make room; otherwise they return to 0.
                         scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 200);
                         loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 200);
-                        _nativeAd.transform.gameObject.SetActive(false);
+                        _nativeAd.SetActive(false);
                     }
                     else if (nativeAdManager._instanca.bannerType == "nema")
                     {
                         Debug.Log("upao ovde 2");
                         scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                         loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                        _nativeAd.transform.gameObject.SetActive(false);
+                        _nativeAd.SetActive(false);
                     }
                 }
                 else if (!hasRegularBanner && !hasNativeBanner)
@@ -153,14 +152,14 @@ public class SetUpBanner : MonoBehaviour
                     Debug.Log("upao ovde 3");
                     scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                     loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                    _nativeAd.transform.gameObject.SetActive(false);
+                    _nativeAd.SetActive(false);
                 }
             } else
             {
                 Debug.Log("upao ovde 2");
                 scrollView.anchoredPosition = new Vector2(scrollView.anchoredPosition.x, 0);
                 loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition = new Vector2(loadingTextInSlider.GetComponent<RectTransform>().anchoredPosition.x, 0);
-                _nativeAd.transform.gameObject.SetActive(false);
+                _nativeAd.SetActive(false);
             }
         }
     }

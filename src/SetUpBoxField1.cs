@@ -29,9 +29,9 @@ public class SetUpBoxField1 : MonoBehaviour {
 
     private void OnEnable()
     {
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
         // Only the gallery scene holds this box, so other scenes leave the cached fields unset.
-        if(str == "02. GalleryPage")
+        if(sceneName == "02. GalleryPage")
         {
             GameObject tmpGameObject = GameObject.Find("nativeAdContentHolder1");
 
@@ -39,10 +39,10 @@ public class SetUpBoxField1 : MonoBehaviour {
 
                 // These references must be cached before ActivateNativeAd runs, because it writes
                 // into them straight away.
-                headline = tmpGameObject.transform.transform.GetChild(5).transform.GetComponent<Text>();
-                descriptionLine = tmpGameObject.transform.transform.GetChild(6).transform.GetComponent<Text>();
-                calltoActionLine = tmpGameObject.transform.transform.GetChild(4).GetChild(0).transform.GetComponent<Text>();
-                nativeAdIcon = tmpGameObject.transform.transform.GetChild(3).transform.GetComponent<RawImage>();
+                headline = tmpGameObject.transform.GetChild(5).GetComponent<Text>();
+                descriptionLine = tmpGameObject.transform.GetChild(6).GetComponent<Text>();
+                calltoActionLine = tmpGameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>();
+                nativeAdIcon = tmpGameObject.transform.GetChild(3).GetComponent<RawImage>();
 
                 // This can deactivate this very object while it is still being enabled, for
                 // example when offline. The button wiring below still runs afterwards.
@@ -132,10 +132,10 @@ public class SetUpBoxField1 : MonoBehaviour {
         public void ActivateNativeAd(bool activeState)
     {
 
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
 
         // Offline, or in any other scene, the whole box and its placeholder are hidden.
-        if(Podesavanja.isOnline() && str == "02. GalleryPage") {
+        if(Podesavanja.isOnline() && sceneName == "02. GalleryPage") {
 
             this.gameObject.SetActive(true);
 

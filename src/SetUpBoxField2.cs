@@ -28,19 +28,19 @@ public class SetUpBoxField2 : MonoBehaviour {
 
     private void OnEnable()
     {
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
         // Outside the gallery scene nothing is cached or wired.
-        if(str == "02. GalleryPage")
+        if(sceneName == "02. GalleryPage")
         {
             GameObject tmpGameObject = GameObject.Find("nativeAdContentHolder2");
 
             if(tmpGameObject != null){
 
                 // Cached before ActivateNativeAd, which assigns text and texture to these at once.
-                headline = tmpGameObject.transform.transform.GetChild(5).transform.GetComponent<Text>();
-                descriptionLine = tmpGameObject.transform.transform.GetChild(6).transform.GetComponent<Text>();
-                calltoActionLine = tmpGameObject.transform.transform.GetChild(4).GetChild(0).transform.GetComponent<Text>();
-                nativeAdIcon = tmpGameObject.transform.transform.GetChild(3).transform.GetComponent<RawImage>();
+                headline = tmpGameObject.transform.GetChild(5).GetComponent<Text>();
+                descriptionLine = tmpGameObject.transform.GetChild(6).GetComponent<Text>();
+                calltoActionLine = tmpGameObject.transform.GetChild(4).GetChild(0).GetComponent<Text>();
+                nativeAdIcon = tmpGameObject.transform.GetChild(3).GetComponent<RawImage>();
 
                 // Uses the third ad slot. This call may switch this object off mid-enable, while
                 // the wiring below still runs.
@@ -128,10 +128,10 @@ public class SetUpBoxField2 : MonoBehaviour {
         public void ActivateNativeAd(bool activeState)
     {
 
-        String str = SceneManager.GetActiveScene().name;
+        String sceneName = SceneManager.GetActiveScene().name;
 
         // Offline, or in any other scene, both this box and its placeholder are hidden.
-        if(Podesavanja.isOnline() && str == "02. GalleryPage") {
+        if(Podesavanja.isOnline() && sceneName == "02. GalleryPage") {
 
             this.gameObject.SetActive(true);
 

@@ -38,11 +38,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 				// The widget lookups rely on a fixed hierarchy: under child 0, child 0 holds
 				// headline (0), description (1), icon (2), image (3) and info (5); child 1 is the
 				// install button, whose child 2 is its label.
-				headline = GalleryCanvas.transform.GetChild(0).GetChild(0).GetChild(0).transform.GetComponent <Text> ();
-				descriptionLine = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).transform.GetComponent <Text> ();
-				calltoActionLine = GalleryCanvas.transform.GetChild (0).GetChild (1).GetChild (2).transform.GetComponent <Text> ();
-				nativeAdIcon = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).transform.GetComponent <RawImage> ();
-				nativeAdImage = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).transform.GetComponent <Image> ();
+				headline = GalleryCanvas.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent <Text> ();
+				descriptionLine = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (1).GetComponent <Text> ();
+				calltoActionLine = GalleryCanvas.transform.GetChild (0).GetChild (1).GetChild (2).GetComponent <Text> ();
+				nativeAdIcon = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (2).GetComponent <RawImage> ();
+				nativeAdImage = GalleryCanvas.transform.GetChild (0).GetChild (0).GetChild (3).GetComponent <Image> ();
 
 				Debug.Log ("+++++ HEADLINE: " + headline.text);
 				Debug.Log ("+++++ DESCRIPTION LINE: " + descriptionLine.text);
@@ -151,18 +151,18 @@ public class SetUpBoxField4 : MonoBehaviour {
 		// Here the ad block is child 2 of the share canvas, one level shallower than on the
 		// gallery screen, so every index path is one GetChild shorter.
 		if (sceneName == "04. ShareScreen") {
-			GameObject GalleryCanvas = GameObject.Find ("ShareScreenCanvas");
+			GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
 			// GetChild throws when the index is out of range rather than returning null, so the
 			// null check that follows only guards a destroyed object.
-			GameObject canvasCheck = GalleryCanvas.transform.GetChild (2).gameObject;
+			GameObject canvasCheck = shareCanvas.transform.GetChild (2).gameObject;
 
 			if (canvasCheck != null) {
 
-				headline = canvasCheck.transform.GetChild(0).GetChild(0).transform.gameObject.GetComponent <Text> ();
-				descriptionLine = canvasCheck.transform.GetChild (0).GetChild (1).transform.gameObject.GetComponent <Text> ();
-				calltoActionLine = canvasCheck.transform.GetChild (1).GetChild (2).transform.gameObject.GetComponent <Text> ();
-				nativeAdIcon = canvasCheck.transform.GetChild (0).GetChild (2).transform.gameObject.GetComponent <RawImage> ();
-				nativeAdImage = canvasCheck.transform.GetChild (0).GetChild (3).transform.gameObject.GetComponent <Image> ();
+				headline = canvasCheck.transform.GetChild(0).GetChild(0).GetComponent <Text> ();
+				descriptionLine = canvasCheck.transform.GetChild (0).GetChild (1).GetComponent <Text> ();
+				calltoActionLine = canvasCheck.transform.GetChild (1).GetChild (2).GetComponent <Text> ();
+				nativeAdIcon = canvasCheck.transform.GetChild (0).GetChild (2).GetComponent <RawImage> ();
+				nativeAdImage = canvasCheck.transform.GetChild (0).GetChild (3).GetComponent <Image> ();
 
 				ActivateNativeAd (nativeAdManager._instanca.hasNativeAdLoaded4);
 
@@ -282,17 +282,17 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 			if (activeState) {
 				string eventNaziv = string.Empty;
-				GameObject nativAdieCanvas = null;
+				GameObject nativeAdCanvas = null;
 
 
 				if (sceneName == "02. GalleryPage") {
 					// GameObject.Find returns null for a missing or inactive object, and the
-					// chained .transform then throws.
-					nativAdieCanvas = GameObject.Find ("NativeIntestitialCanvas").transform.gameObject;
+					// .transform that follows then throws.
+					nativeAdCanvas = GameObject.Find ("NativeIntestitialCanvas");
 					eventNaziv = "nt_int_ulaz_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (2).transform
+					nativeAdIcon = nativeAdCanvas.transform.GetChild (0).GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (0).GetChild (3).transform
+					nativeAdImage = nativeAdCanvas.transform.GetChild (0).GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 				}
 
@@ -300,17 +300,17 @@ public class SetUpBoxField4 : MonoBehaviour {
 
 
 				if (sceneName == "04. ShareScreen") {
-					nativAdieCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).transform.gameObject;
+					nativeAdCanvas = GameObject.Find ("ShareScreenCanvas").transform.GetChild (2).gameObject;
 					eventNaziv = "nt_int_shareEkran_imp";
-					nativeAdIcon = nativAdieCanvas.transform.GetChild (0).GetChild (2).transform
+					nativeAdIcon = nativeAdCanvas.transform.GetChild (0).GetChild (2)
 						.gameObject.GetComponent <RawImage> ();
-					nativeAdImage = nativAdieCanvas.transform.GetChild (0).GetChild (3).transform
+					nativeAdImage = nativeAdCanvas.transform.GetChild (0).GetChild (3)
 						.gameObject.GetComponent <Image> ();
 					
 					// On the share screen the block is reactivated here because the hide branch
 					// deactivates this same object; on the gallery screen the hide branch
 					// deactivates child 0, which is never reactivated here.
-					nativAdieCanvas.SetActive (true);
+					nativeAdCanvas.SetActive (true);
 				}
 
 				// The impression is logged before the assets load, so it is counted even if a file
@@ -366,11 +366,11 @@ public class SetUpBoxField4 : MonoBehaviour {
 			} else {
 				if (sceneName == "02. GalleryPage") {
 					GameObject GalleryCanvas = GameObject.Find ("NativeIntestitialCanvas");
-					GalleryCanvas.transform.GetChild (0).transform.gameObject.SetActive (false);
+					GalleryCanvas.transform.GetChild (0).gameObject.SetActive (false);
 				}
 				if (sceneName == "04. ShareScreen") {
-					GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-					canvasCheck.transform.GetChild (2).transform.gameObject.SetActive (false);
+					GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
+					shareCanvas.transform.GetChild (2).gameObject.SetActive (false);
 
 				}
 			}
@@ -379,12 +379,12 @@ public class SetUpBoxField4 : MonoBehaviour {
 		} else {
 			if (sceneName == "02. GalleryPage") {
 				GameObject GalleryCanvas = GameObject.Find ("NativeIntestitialCanvas");
-				GalleryCanvas.transform.GetChild (0).transform.gameObject.SetActive (false);
+				GalleryCanvas.transform.GetChild (0).gameObject.SetActive (false);
 			}
 
 			if (sceneName == "04. ShareScreen") {
-				GameObject canvasCheck = GameObject.Find ("ShareScreenCanvas");
-				canvasCheck.transform.GetChild (2).transform.gameObject.SetActive (false);
+				GameObject shareCanvas = GameObject.Find ("ShareScreenCanvas");
+				shareCanvas.transform.GetChild (2).gameObject.SetActive (false);
 
 			}
 		}
