@@ -102,36 +102,30 @@ public class nativeAdManager : MonoBehaviour
         Texture2D glowiceLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
         // Each new texture is encoded as is, so every file begins as a placeholder PNG of the
         // given size until something overwrites it; the texture is destroyed once written.
-        byte[] bytes = glowiceLogo.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoLogoa, bytes);
+        File.WriteAllBytes(putanjaDoLogoa, glowiceLogo.EncodeToPNG());
         Destroy(glowiceLogo);
         //Podesavanja za NativeAd 1:Logo Width:256 Height:256
         Texture2D jigsawLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
-        byte[] bytes2 = jigsawLogo.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoLogoa2, bytes2);
+        File.WriteAllBytes(putanjaDoLogoa2, jigsawLogo.EncodeToPNG());
         Destroy(jigsawLogo);
         //Podesavanja za NativeAd 2:Logo Width:256 Height:256
         Texture2D crosswordLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
-        byte[] bytes3 = crosswordLogo.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoLogoa3, bytes3);
+        File.WriteAllBytes(putanjaDoLogoa3, crosswordLogo.EncodeToPNG());
         Destroy(crosswordLogo);
 
         //Podesavanja za NativeAd 4:Logo Width:256 Height:256
         Texture2D freegridsLogo = new Texture2D(256, 256, TextureFormat.RGB24, false);
-        byte[] bytes4 = freegridsLogo.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoLogoa4, bytes4);
+        File.WriteAllBytes(putanjaDoLogoa4, freegridsLogo.EncodeToPNG());
         Destroy(freegridsLogo);
 
         //Podesavanja za NativeAd 4:Slika Width:1024 Height:500
         Texture2D freegridsImage = new Texture2D(1024, 500, TextureFormat.RGB24, false);
-        byte[] bytes5 = freegridsImage.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoSlike4, bytes5);
+        File.WriteAllBytes(putanjaDoSlike4, freegridsImage.EncodeToPNG());
         Destroy(freegridsImage);
 
         //Podesavanja za NativeAd 5:Logo Width:135 Height:135
         Texture2D freejigsawLogo = new Texture2D(135, 135, TextureFormat.RGB24, false);
-        byte[] bytes6 = freejigsawLogo.EncodeToPNG();
-        File.WriteAllBytes(putanjaDoLogoa5, bytes6);
+        File.WriteAllBytes(putanjaDoLogoa5, freejigsawLogo.EncodeToPNG());
         Destroy(freejigsawLogo);
 
         // Sends each slot index with its file path through Komunikacija; index 4 is sent twice,
