@@ -677,49 +677,49 @@ public class Komunikacija : MonoBehaviour {
             {
                 char[] charSeparators = new char[] { ' ' };
                  arrayOfWords = stringic.Split(charSeparators);
-                string newString1 = string.Empty;
-                string newString2 = string.Empty;
+                string firstLine = string.Empty;
+                string secondLine = string.Empty;
 
                 for (int i = 0; i < arrayOfWords.Length; i++)
                 {
                     // Words are added to the first line until it reaches 35 characters, so a line
                     // can run past 35 by the length of its last word.
-                    if (newString1.Length < 35)
+                    if (firstLine.Length < 35)
                     {
-                        newString1 += arrayOfWords[i] + " ";
+                        firstLine += arrayOfWords[i] + " ";
                     }
-                    else if (newString1.Length >= 35 && newString2.Length < 43)
+                    else if (firstLine.Length >= 35 && secondLine.Length < 43)
                     {
-                        newString2 += arrayOfWords[i] + " ";
+                        secondLine += arrayOfWords[i] + " ";
 
                     }
-                    else if (newString2.Length >= 43)
+                    else if (secondLine.Length >= 43)
                     {
 
-                        newString2 += "...";
+                        secondLine += "...";
                         i = arrayOfWords.Length;
                     }
                 }
 
-                newString = newString1.TrimEnd() + System.Environment.NewLine +  newString2.TrimEnd(); //> SVE OVE TRY END SE RADI DA SE UKLONI NEPOTREBNA RAZMAK POSLE TIH TACKICA 
+                newString = firstLine.TrimEnd() + System.Environment.NewLine +  secondLine.TrimEnd(); //> SVE OVE TRY END SE RADI DA SE UKLONI NEPOTREBNA RAZMAK POSLE TIH TACKICA 
             }
             else
             {
 
                 char[] charSeparators = new char[] { ' ' };
                 arrayOfWords = stringic.Split(charSeparators);
-                string newString1 = string.Empty;
-                string newString2 = string.Empty;
+                string firstLine = string.Empty;
+                string secondLine = string.Empty;
 
                 for (int i = 0; i < arrayOfWords.Length; i++)
                 {
-                    if (newString1.Length < 35)
+                    if (firstLine.Length < 35)
                     {
-                        newString1 += arrayOfWords[i] + " ";
+                        firstLine += arrayOfWords[i] + " ";
                     }
                     else
                     {
-                        newString2 += arrayOfWords[i] + " ";
+                        secondLine += arrayOfWords[i] + " ";
 
                     }
 
@@ -727,7 +727,7 @@ public class Komunikacija : MonoBehaviour {
 
                 // Between 35 and 89 characters there is no cap on the second line, and "..." is
                 // always appended even when nothing was dropped.
-                newString = newString1.TrimEnd() + System.Environment.NewLine +  newString2.TrimEnd() + "...";
+                newString = firstLine.TrimEnd() + System.Environment.NewLine +  secondLine.TrimEnd() + "...";
 
             }
         }
