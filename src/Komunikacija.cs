@@ -174,7 +174,6 @@ public class Komunikacija : MonoBehaviour {
     public void Ima_Net(string internetStatus)
     {
         Debug.Log("IMA_NET STRING JE " + internetStatus);
-        string currentScene = SceneManager.GetActiveScene().name;
 
         // Only "WIFI" counts as online; every other status string, including mobile data, sets
         // ima_net to false.
