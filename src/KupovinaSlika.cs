@@ -61,9 +61,9 @@ public class KupovinaSlika : MonoBehaviour
 
         // Needs a scene object named "slika" + name with at least two children under its second
         // child; otherwise Find or GetChild throws.
-        GameObject.Find("slika" + _naziv).transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
+        GameObject.Find("slika" + _naziv).GetComponent<Transform>().transform.GetChild(1).GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
 
-        GameObject.Find("slika" + _naziv).transform.GetChild(1).GetChild(1).GetComponent<MeshRenderer>().enabled = false;
+        GameObject.Find("slika" + _naziv).GetComponent<Transform>().transform.GetChild(1).GetChild(1).GetComponent<MeshRenderer>().enabled = false;
     }
     
     /// <summary>
