@@ -18,7 +18,7 @@ public class HamburgerMenuGamePlay : MonoBehaviour
     {
         // Opening is ignored while the panel is already active, so a second tap cannot start a
         // second slide-in coroutine sharing animationTime.
-        if (!SettingsScreen.transform.GetChild(0).transform.gameObject.activeSelf)
+        if (!SettingsScreen.transform.GetChild(0).gameObject.activeSelf)
         {
             StartCoroutine("StartSettingsAnimation");
             SetHudVisibility(false);
@@ -32,7 +32,7 @@ public class HamburgerMenuGamePlay : MonoBehaviour
     public void ClickedOnBackButton()
     {
         Debug.Log("POZVAO BACK IZ TRECE SCENE");
-        if (SettingsScreen.transform.GetChild(0).transform.gameObject.activeSelf)
+        if (SettingsScreen.transform.GetChild(0).gameObject.activeSelf)
         {
             StopCoroutine("StartSettingsAnimation");
             animationTime = 0;
@@ -59,12 +59,12 @@ public class HamburgerMenuGamePlay : MonoBehaviour
     /// </summary>
     void SetHudVisibility(bool status)
     {
-        this.gameObject.transform.GetChild(0).transform.gameObject.SetActive(status);
-        this.gameObject.transform.GetChild(1).transform.gameObject.SetActive(status);
-        this.gameObject.transform.GetChild(2).transform.gameObject.SetActive(status);
-        this.gameObject.transform.GetChild(3).transform.gameObject.SetActive(status);
-        this.gameObject.transform.parent.GetChild(1).transform.gameObject.SetActive(status);
-        puzzlePiecesHolder.transform.GetChild(0).transform.gameObject.SetActive(status);
+        this.gameObject.transform.GetChild(0).gameObject.SetActive(status);
+        this.gameObject.transform.GetChild(1).gameObject.SetActive(status);
+        this.gameObject.transform.GetChild(2).gameObject.SetActive(status);
+        this.gameObject.transform.GetChild(3).gameObject.SetActive(status);
+        this.gameObject.transform.parent.GetChild(1).gameObject.SetActive(status);
+        puzzlePiecesHolder.transform.GetChild(0).gameObject.SetActive(status);
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ public class HamburgerMenuGamePlay : MonoBehaviour
     /// </summary>
     public IEnumerator StartSettingsAnimation()
     {
-        SettingsScreen.transform.GetChild(0).transform.gameObject.SetActive(true);
+        SettingsScreen.transform.GetChild(0).gameObject.SetActive(true);
         Vector3 startPos = new Vector3(500, 0, 0);
         Vector3 endPos = new Vector3(0, 0, 0);
         Vector3 startSize = new Vector3(1, 1, 1);
@@ -108,19 +108,19 @@ public class HamburgerMenuGamePlay : MonoBehaviour
         
         // Lerp clamps t at 1, so the exact equality check is reached once animationTime * 10
         // reaches 1, about 0.1 seconds of deltaTime.
-        while (SettingsScreen.transform.GetChild(0).transform.localPosition.x != endPos.x)
+        while (SettingsScreen.transform.GetChild(0).localPosition.x != endPos.x)
         {
             yield return new WaitForSeconds(0.01f);
             // animationTime is a field shared with ReverseSettingsAnimation and is reset to 0 by the
             // check after each loop, or by back when it stops this slide.
             animationTime += Time.deltaTime;
-            SettingsScreen.transform.GetChild(0).transform.localPosition = Vector3.Lerp(startPos, endPos, animationTime * 10f);
-            SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).transform.localScale = Vector3.Lerp(startSize, endSize, animationTime * 10f);
+            SettingsScreen.transform.GetChild(0).localPosition = Vector3.Lerp(startPos, endPos, animationTime * 10f);
+            SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).localScale = Vector3.Lerp(startSize, endSize, animationTime * 10f);
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMin = offsetMinBoard;
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMax = offsetMaxBoard;
 
         }
-        if (SettingsScreen.transform.GetChild(0).transform.localPosition.x == endPos.x)
+        if (SettingsScreen.transform.GetChild(0).localPosition.x == endPos.x)
         {
             animationTime = 0;
             StopCoroutine("StartSettingsAnimation");
@@ -171,21 +171,21 @@ public class HamburgerMenuGamePlay : MonoBehaviour
 
         // The loop exits once the lerp reaches startPos.x exactly; in the 1:2 branch startPos is
         // (500, 0, 0).
-        while (SettingsScreen.transform.GetChild(0).transform.localPosition.x != startPos.x)
+        while (SettingsScreen.transform.GetChild(0).localPosition.x != startPos.x)
         {
             yield return new WaitForSeconds(0.01f);
             animationTime += Time.deltaTime;
-            SettingsScreen.transform.GetChild(0).transform.localPosition = Vector3.Lerp(endPos, startPos, animationTime * 10f);
-            SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).transform.localScale = Vector3.Lerp(endSize, startSize, animationTime * 10f);
+            SettingsScreen.transform.GetChild(0).localPosition = Vector3.Lerp(endPos, startPos, animationTime * 10f);
+            SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).localScale = Vector3.Lerp(endSize, startSize, animationTime * 10f);
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMin = offsetMinBoard;
             SettingsScreen.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<RectTransform>().offsetMax = offsetMaxBoard;
         }
-        if (SettingsScreen.transform.GetChild(0).transform.localPosition.x == startPos.x)
+        if (SettingsScreen.transform.GetChild(0).localPosition.x == startPos.x)
         {
             animationTime = 0;
             StopCoroutine("ReverseSettingsAnimation");
         }
         // Deactivating this child is what lets ClickedOnHamburgerMenu open the panel again.
-        SettingsScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+        SettingsScreen.transform.GetChild(0).gameObject.SetActive(false);
     }
 }

@@ -239,7 +239,7 @@ public class LoaderSlicica : MonoBehaviour
                 }
                 else
                 {
-                    downloadingScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+                    downloadingScreen.transform.GetChild(0).gameObject.SetActive(false);
                     Header.SetActive(true);
                 }
             }
@@ -260,7 +260,7 @@ public class LoaderSlicica : MonoBehaviour
                 }
                 else
                 {
-                    downloadingScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+                    downloadingScreen.transform.GetChild(0).gameObject.SetActive(false);
                     Header.SetActive(true);
                 }
             }
@@ -422,7 +422,7 @@ public class LoaderSlicica : MonoBehaviour
 
             Debug.Log("LISTA NIJE PRAZNA");
 
-            downloadingScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+            downloadingScreen.transform.GetChild(0).gameObject.SetActive(false);
             Header.SetActive(true);
             puzzleScrollList.SetActive(true);
 
@@ -529,7 +529,7 @@ public class LoaderSlicica : MonoBehaviour
             Header.SetActive(false);
             puzzleScrollList.SetActive(false);
             downloadingScreen.SetActive(true);
-            downloadingScreen.transform.GetChild(0).transform.gameObject.SetActive(true);
+            downloadingScreen.transform.GetChild(0).gameObject.SetActive(true);
         }
 
         bool hasDownloaded = PlayerPrefsX.GetBool("SkinuteSveMaleSlike");
@@ -577,8 +577,8 @@ public class LoaderSlicica : MonoBehaviour
             SetPercentage(i);
             yield return new WaitForSeconds(time / 100);
         }
-        downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-        downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
+        downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+        downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
     }
 
     void SetPercentage(int percentage)
@@ -595,7 +595,7 @@ public class LoaderSlicica : MonoBehaviour
         infiniteLoader.SetActive(show);
         if (show)
         {
-            startPosition = infiniteLoader.transform.GetChild(0).GetChild(0).transform.position;
+            startPosition = infiniteLoader.transform.GetChild(0).GetChild(0).position;
         }
     }
 
@@ -658,7 +658,7 @@ public class LoaderSlicica : MonoBehaviour
                     Sprite _puzzleSprite = Sprite.Create(texture, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
 
                     GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                    puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                    puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                     puzzleElement.name = "slika" + id;
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -721,7 +721,7 @@ public class LoaderSlicica : MonoBehaviour
 
                         int id = i;
                         GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                        puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                        puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                         puzzleElement.name = "slika" + id;
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -752,7 +752,7 @@ public class LoaderSlicica : MonoBehaviour
 
                         int id = i;
                         GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                        puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                        puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                         puzzleElement.name = "slika" + id;
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -790,42 +790,42 @@ public class LoaderSlicica : MonoBehaviour
             // cell followed by its empty partner cell.
             for (int j = 0; j < puzzleHolder.transform.childCount; j++)
             {
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(2);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(2);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(3);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(3);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(6);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(6);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(7);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(7);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(12);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(12);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(13);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(13);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
 
-                if (puzzleHolder.transform.GetChild(j).transform.name.Contains("slika"))
+                if (puzzleHolder.transform.GetChild(j).name.Contains("slika"))
                 {
-                    if (!puzzleHolder.transform.GetChild(j).transform.gameObject.activeSelf)
+                    if (!puzzleHolder.transform.GetChild(j).gameObject.activeSelf)
                     {
-                        puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                        puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                     }
                 }
             }
@@ -842,14 +842,14 @@ public class LoaderSlicica : MonoBehaviour
         // the continue screen.
         if (!showContinueButton)
         {
-            downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-            downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(false);
+            downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+            downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
             Continue();
         }
         else
         {
-            downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-            downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
+            downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+            downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
         }
     }
 
@@ -931,7 +931,7 @@ public class LoaderSlicica : MonoBehaviour
                     Sprite _puzzleSprite = Sprite.Create(texture, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
 
                     GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                    puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                    puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                     puzzleElement.name = "slika" + newId;
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -972,7 +972,7 @@ public class LoaderSlicica : MonoBehaviour
         }
 
         // This turns the progress bar back on instead of hiding it as the other loaders do.
-        downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(true);
+        downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -1170,7 +1170,7 @@ public class LoaderSlicica : MonoBehaviour
 
                 int id = i;
                 GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                 puzzleElement.name = "slika" + id;
                 puzzleElement.transform.SetParent(puzzleHolder.transform);
                 puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -1229,15 +1229,15 @@ public class LoaderSlicica : MonoBehaviour
         // the card.
         holderForNoInternet.transform.GetChild(0).GetComponent<Text>().text = lokalizacija.VratiMiTekst(50);
 
-        holderForNoInternet.transform.GetChild(0).transform.localPosition = new Vector3(Podesavanja.WiFiHeaderPositionX, holderForNoInternet.transform.GetChild(0).transform.localPosition.y, holderForNoInternet.transform.GetChild(0).transform.localPosition.z);
-        holderForNoInternet.transform.GetChild(1).transform.localPosition = new Vector3(Podesavanja.WiFiIconPositionX, holderForNoInternet.transform.GetChild(1).transform.localPosition.y, holderForNoInternet.transform.GetChild(1).transform.localPosition.z);
+        holderForNoInternet.transform.GetChild(0).localPosition = new Vector3(Podesavanja.WiFiHeaderPositionX, holderForNoInternet.transform.GetChild(0).localPosition.y, holderForNoInternet.transform.GetChild(0).localPosition.z);
+        holderForNoInternet.transform.GetChild(1).localPosition = new Vector3(Podesavanja.WiFiIconPositionX, holderForNoInternet.transform.GetChild(1).localPosition.y, holderForNoInternet.transform.GetChild(1).localPosition.z);
         holderForNoInternet.transform.GetChild(2).GetComponent<Text>().text = lokalizacija.VratiMiTekst(51);
-        holderForNoInternet.transform.GetChild(2).transform.localPosition = new Vector3(Podesavanja.WiFiBodyPositionX, holderForNoInternet.transform.GetChild(2).transform.localPosition.y, holderForNoInternet.transform.GetChild(2).transform.localPosition.z);
+        holderForNoInternet.transform.GetChild(2).localPosition = new Vector3(Podesavanja.WiFiBodyPositionX, holderForNoInternet.transform.GetChild(2).localPosition.y, holderForNoInternet.transform.GetChild(2).localPosition.z);
         holderForNoInternet.transform.GetChild(3).GetChild(0).GetComponent<Text>().text = lokalizacija.VratiMiTekst(52);
-        holderForNoInternet.transform.GetChild(3).transform.localPosition = new Vector3(Podesavanja.WiFiButtonPositionX, holderForNoInternet.transform.GetChild(3).transform.localPosition.y, holderForNoInternet.transform.GetChild(3).transform.localPosition.z);
-        holderForNoInternet.transform.GetChild(3).transform.gameObject.AddComponent<Button>();
-        holderForNoInternet.transform.GetChild(3).transform.gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
-        holderForNoInternet.transform.GetChild(3).transform.gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnWiFiButton(); });
+        holderForNoInternet.transform.GetChild(3).localPosition = new Vector3(Podesavanja.WiFiButtonPositionX, holderForNoInternet.transform.GetChild(3).localPosition.y, holderForNoInternet.transform.GetChild(3).localPosition.z);
+        holderForNoInternet.transform.GetChild(3).gameObject.AddComponent<Button>();
+        holderForNoInternet.transform.GetChild(3).gameObject.GetComponent<Button>().transition = Selectable.Transition.None;
+        holderForNoInternet.transform.GetChild(3).gameObject.GetComponent<Button>().onClick.AddListener(delegate { ClickedOnWiFiButton(); });
 
         for (int i = 1; i < 4; i++)
         {
@@ -1386,7 +1386,7 @@ public class LoaderSlicica : MonoBehaviour
                         Sprite _puzzleSprite = Sprite.Create(tex, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
 
                         GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                        puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                        puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                         puzzleElement.name = "slika" + index;
                         puzzleElement.transform.SetParent(puzzleHolder.transform);
                         puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -1399,8 +1399,8 @@ public class LoaderSlicica : MonoBehaviour
                         // and the code below then hides it again.
                         if (listOfPuzzles[index]._puzzleFinished)
                         {
-                            puzzleElement.transform.GetChild(2).transform.gameObject.SetActive(true);
-                            puzzleElement.transform.GetChild(3).transform.gameObject.SetActive(true);
+                            puzzleElement.transform.GetChild(2).gameObject.SetActive(true);
+                            puzzleElement.transform.GetChild(3).gameObject.SetActive(true);
                         }
 
                         showLockBox = !true;
@@ -1422,8 +1422,8 @@ public class LoaderSlicica : MonoBehaviour
 
                 rightFill.SetActive(true);
                 zavrsenoKreiranjeElemenata = true;
-                downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-                downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
+                downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+                downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
             }
 
 
@@ -1463,7 +1463,7 @@ public class LoaderSlicica : MonoBehaviour
                     Sprite _puzzleSprite = Sprite.Create(tex, new Rect(0, 0, 512, 512), new Vector2(0.5f, 0.5f));
 
                     GameObject puzzleElement = Instantiate(puzzlePrefab, Vector3.zero, Quaternion.identity);
-                    puzzleElement.transform.GetChild(0).transform.GetComponent<Image>().sprite = _puzzleSprite;
+                    puzzleElement.transform.GetChild(0).GetComponent<Image>().sprite = _puzzleSprite;
                     puzzleElement.name = "slika" + index;
                     puzzleElement.transform.SetParent(puzzleHolder.transform);
                     puzzleElement.transform.localScale = new Vector3(Podesavanja.puzzleScaleSize, Podesavanja.puzzleScaleSize, 1);
@@ -1474,8 +1474,8 @@ public class LoaderSlicica : MonoBehaviour
 
                     if (listOfPuzzles[index]._puzzleFinished)
                     {
-                        puzzleElement.transform.GetChild(2).transform.gameObject.SetActive(true);
-                        puzzleElement.transform.GetChild(3).transform.gameObject.SetActive(true);
+                        puzzleElement.transform.GetChild(2).gameObject.SetActive(true);
+                        puzzleElement.transform.GetChild(3).gameObject.SetActive(true);
                     }
 
                     showLockBox = !true;
@@ -1506,8 +1506,8 @@ public class LoaderSlicica : MonoBehaviour
         zavrsenoKreiranjeElemenata = true;
 
 
-        downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-        downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
+        downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+        downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
 
         puzzleHolder.SetActive(true);
         Header.SetActive(true);
@@ -1567,19 +1567,19 @@ public class LoaderSlicica : MonoBehaviour
                         Debug.Log("SLIKA NIJE SKINUTA");
                         if (!showContinueButton)
                         {
-                            downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-                            downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(false);
+                            downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+                            downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
                         }
                         else
                         {
-                            downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(false);
-                            downloadingScreen.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
+                            downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+                            downloadingScreen.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
                         }
                         StartCoroutine("DownloadLargeImage", mySelectedImageIndex);
                     }
                     else
                     {
-                        noInternetDialog.transform.GetChild(0).transform.gameObject.SetActive(true);
+                        noInternetDialog.transform.GetChild(0).gameObject.SetActive(true);
 
                     }
                 }
@@ -1705,7 +1705,7 @@ public class LoaderSlicica : MonoBehaviour
         }
 
 
-        downloadingScreen.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(true);
+        downloadingScreen.transform.GetChild(0).GetChild(2).gameObject.SetActive(true);
     }
 
     public void UpdatePlayerPrefsLargeImageStatus(int imageIndex)
@@ -1739,19 +1739,19 @@ public class LoaderSlicica : MonoBehaviour
 
     public void ShowNativeInterstitial()
     {
-        NativeIntersititalScreen.transform.GetChild(0).transform.gameObject.SetActive(true);
+        NativeIntersititalScreen.transform.GetChild(0).gameObject.SetActive(true);
     }
 
     public void ClickedOnInstall()
     {
         Komunikacija._instance.OpenNativeAdInterstitial();
-        NativeIntersititalScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+        NativeIntersititalScreen.transform.GetChild(0).gameObject.SetActive(false);
         Continue();
     }
 
     public void ClickedOnTapToContinue()
     {
-        NativeIntersititalScreen.transform.GetChild(0).transform.gameObject.SetActive(false);
+        NativeIntersititalScreen.transform.GetChild(0).gameObject.SetActive(false);
         Komunikacija._instance.CloseNativeInterstitialUnity();
         CheckRateStatus();
         Continue();
@@ -1765,10 +1765,10 @@ public class LoaderSlicica : MonoBehaviour
             listArrayChildrenTransforms = new List<ReordeChildrenClass>();
             for (int i = 0; i < puzzleHolder.transform.childCount; i++)
             {
-                var child = puzzleHolder.transform.GetChild(i).transform;
+                var child = puzzleHolder.transform.GetChild(i);
                 if (child.name.Contains("slika"))
                 {
-                    int myChildIndex = int.Parse(Regex.Match(puzzleHolder.transform.GetChild(i).transform.name, @"\d+").Value);
+                    int myChildIndex = int.Parse(Regex.Match(puzzleHolder.transform.GetChild(i).name, @"\d+").Value);
                     listArrayChildrenTransforms.Add(new ReordeChildrenClass(myChildIndex, child));
                 }
             }
@@ -1788,14 +1788,14 @@ public class LoaderSlicica : MonoBehaviour
                 // Scrolls the loader strip left in a loop over titleLeft units. At speed 0.1 one
                 // loop takes 1 s.
                 float x = Mathf.Repeat(Time.time * scrollSpeed, titleLeft);
-                infiniteLoader.transform.GetChild(0).GetChild(0).transform.position = startPosition + Vector3.left * x;
+                infiniteLoader.transform.GetChild(0).GetChild(0).position = startPosition + Vector3.left * x;
             }
         }
         else
         {
             // If the loader reference was lost on a scene change, it is found again under the
             // persistent canvas.
-            infiniteLoader = holderForPuzzleHolder.transform.GetChild(0).GetChild(3).transform.gameObject;
+            infiniteLoader = holderForPuzzleHolder.transform.GetChild(0).GetChild(3).gameObject;
         }
 
         // VELIKE SLIKE
@@ -1863,7 +1863,7 @@ public class LoaderSlicica : MonoBehaviour
         Header.SetActive(true);
         if (!startController.activeInHierarchy)
         {
-            Header.transform.GetChild(2).transform.gameObject.SetActive(true);
+            Header.transform.GetChild(2).gameObject.SetActive(true);
             puzzleScrollList.SetActive(true);
             puzzleHolder.SetActive(true);
         }
@@ -1895,24 +1895,24 @@ public class LoaderSlicica : MonoBehaviour
             {
                 if (unlockAll)
                 {
-                    puzzleHolder.transform.GetChild(i).transform.GetChild(3).gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(i).GetChild(3).gameObject.SetActive(false);
                 }
 
-                if (!puzzleHolder.transform.GetChild(i).transform.gameObject.activeSelf)
+                if (!puzzleHolder.transform.GetChild(i).gameObject.activeSelf)
                 {
-                    puzzleHolder.transform.GetChild(i).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(i).gameObject.SetActive(true);
                 }
 
                 int imeSlike;
 
                 string name = string.Empty;
-                if (puzzleHolder.transform.GetChild(i).transform.name == "slika0")
+                if (puzzleHolder.transform.GetChild(i).name == "slika0")
                 {
                     imeSlike = 0;
                 }
                 else
                 {
-                    name = puzzleHolder.transform.GetChild(i).transform.name;
+                    name = puzzleHolder.transform.GetChild(i).name;
                     string resString = Regex.Match(name, @"\d+").Value;
                     imeSlike = int.Parse(resString);
                 }
@@ -1925,7 +1925,7 @@ public class LoaderSlicica : MonoBehaviour
                     if (puzzleElement != null)
                     {
                         Debug.Log("ZAVRSENA: " + puzzleElement.name);
-                        puzzleElement.transform.GetChild(2).transform.gameObject.SetActive(true);
+                        puzzleElement.transform.GetChild(2).gameObject.SetActive(true);
                     }
                 }
             }
@@ -1969,10 +1969,10 @@ public class LoaderSlicica : MonoBehaviour
             listArrayChildrenTransforms = new List<ReordeChildrenClass>();
             for (int i = 0; i < puzzleHolder.transform.childCount; i++)
             {
-                var child = puzzleHolder.transform.GetChild(i).transform;
+                var child = puzzleHolder.transform.GetChild(i);
                 if (child.name.Contains("slika"))
                 {
-                    int myChildIndex = int.Parse(Regex.Match(puzzleHolder.transform.GetChild(i).transform.name, @"\d+").Value);
+                    int myChildIndex = int.Parse(Regex.Match(puzzleHolder.transform.GetChild(i).name, @"\d+").Value);
                     if (isFlurryReorderPerformed())
                     {
                         Debug.LogWarning("puzzle id-->" + myChildIndex + " occurencies-->" + GetSortKeyValue(myChildIndex));
@@ -2001,29 +2001,29 @@ public class LoaderSlicica : MonoBehaviour
             // PRAVIM EMPTY HOLDER ZA NO INTERNET OBJEKTE
             for (int i = 0; i < puzzleHolder.transform.childCount; i++)
             {
-                if (puzzleHolder.transform.GetChild(i).transform.name == "emptyNoInternetHolderElement0")
+                if (puzzleHolder.transform.GetChild(i).name == "emptyNoInternetHolderElement0")
                 {
-                    puzzleHolder.transform.GetChild(i).transform.SetAsLastSibling();
+                    puzzleHolder.transform.GetChild(i).SetAsLastSibling();
                 }
 
-                if (puzzleHolder.transform.GetChild(i).transform.name == "NoInternetHolder")
+                if (puzzleHolder.transform.GetChild(i).name == "NoInternetHolder")
                 {
-                    puzzleHolder.transform.GetChild(i).transform.SetAsLastSibling();
+                    puzzleHolder.transform.GetChild(i).SetAsLastSibling();
                 }
 
-                if (puzzleHolder.transform.GetChild(i).transform.name == "emptyNoInternetHolderElement1")
+                if (puzzleHolder.transform.GetChild(i).name == "emptyNoInternetHolderElement1")
                 {
-                    puzzleHolder.transform.GetChild(i).transform.SetAsLastSibling();
+                    puzzleHolder.transform.GetChild(i).SetAsLastSibling();
                 }
 
-                if (puzzleHolder.transform.GetChild(i).transform.name == "emptyNoInternetHolderElement2")
+                if (puzzleHolder.transform.GetChild(i).name == "emptyNoInternetHolderElement2")
                 {
-                    puzzleHolder.transform.GetChild(i).transform.SetAsLastSibling();
+                    puzzleHolder.transform.GetChild(i).SetAsLastSibling();
                 }
 
-                if (puzzleHolder.transform.GetChild(i).transform.name == "emptyNoInternetHolderElement3")
+                if (puzzleHolder.transform.GetChild(i).name == "emptyNoInternetHolderElement3")
                 {
-                    puzzleHolder.transform.GetChild(i).transform.SetAsLastSibling();
+                    puzzleHolder.transform.GetChild(i).SetAsLastSibling();
                 }
             }
 
@@ -2035,40 +2035,40 @@ public class LoaderSlicica : MonoBehaviour
 
             for (int j = 0; j < puzzleHolder.transform.childCount; j++)
             {
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(2);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(2);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(3);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(3);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(6);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(6);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(7);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(7);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(12);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(12);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(13);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(13);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
 
-                if (puzzleHolder.transform.GetChild(j).transform.name.Contains("slika"))
+                if (puzzleHolder.transform.GetChild(j).name.Contains("slika"))
                 {
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(true);
                 }
             }
 
@@ -2160,44 +2160,44 @@ public class LoaderSlicica : MonoBehaviour
             {
                 Debug.Log("INDEX: " + sortedElements[i]);
 
-                var child = puzzleHolder.transform.GetChild(i).transform;
+                var child = puzzleHolder.transform.GetChild(i);
                 if (child.name.Contains("slika"))
                 {
-                      puzzleHolder.transform.GetChild(i).transform.SetSiblingIndex(sortedElements[i]);
+                      puzzleHolder.transform.GetChild(i).SetSiblingIndex(sortedElements[i]);
                 }
             }
 
             for (int j = 0; j < puzzleHolder.transform.childCount; j++)
             {
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(2);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(2);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder0")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder0")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(3);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(3);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(6);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(6);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder1")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder1")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(7);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(7);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdContentHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdContentHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(12);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(12);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
-                if (puzzleHolder.transform.GetChild(j).transform.name == "nativeAdEmptyPlaceHolder2")
+                if (puzzleHolder.transform.GetChild(j).name == "nativeAdEmptyPlaceHolder2")
                 {
-                    puzzleHolder.transform.GetChild(j).transform.SetSiblingIndex(13);
-                    puzzleHolder.transform.GetChild(j).transform.gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(j).SetSiblingIndex(13);
+                    puzzleHolder.transform.GetChild(j).gameObject.SetActive(false);
                 }
             }
         }
@@ -2212,7 +2212,7 @@ public class LoaderSlicica : MonoBehaviour
             {
                 if (puzzleHolder.transform.GetChild(i).name.Contains("slika"))
                 {
-                    puzzleHolder.transform.GetChild(i).transform.GetChild(3).gameObject.SetActive(false);
+                    puzzleHolder.transform.GetChild(i).GetChild(3).gameObject.SetActive(false);
                 }
             }
         }
@@ -2264,17 +2264,17 @@ public class LoaderSlicica : MonoBehaviour
         bool createThirdEmptyHolder = true;
         for (int i = 0; i < puzzleHolder.transform.childCount; i++)
         {
-            if (puzzleHolder.transform.GetChild(i).transform.name == "nativeAdContentHolder0")
+            if (puzzleHolder.transform.GetChild(i).name == "nativeAdContentHolder0")
             {
                 createFirstEmptyHolder = false;
             }
 
-            if (puzzleHolder.transform.GetChild(i).transform.name == "nativeAdContentHolder1")
+            if (puzzleHolder.transform.GetChild(i).name == "nativeAdContentHolder1")
             {
                 createSecondEmptyHolder = false;
             }
 
-            if (puzzleHolder.transform.GetChild(i).transform.name == "nativeAdContentHolder2")
+            if (puzzleHolder.transform.GetChild(i).name == "nativeAdContentHolder2")
             {
                 createThirdEmptyHolder = false;
             }
@@ -2338,10 +2338,10 @@ public class LoaderSlicica : MonoBehaviour
         nativeAdObject.transform.GetChild(0).GetComponent<RectTransform>().offsetMin = _newOffSetMin;
         nativeAdObject.transform.GetChild(0).GetComponent<RectTransform>().offsetMax = _newOffSetMax;
 
-        nativeAdObject.transform.GetChild(1).transform.localPosition = new Vector2(Podesavanja.adIconX, Podesavanja.adIconY);
-        nativeAdObject.transform.GetChild(2).transform.localPosition = new Vector2(Podesavanja.infoIconX, Podesavanja.infoIconY);
-        nativeAdObject.transform.GetChild(4).transform.localPosition = new Vector2(Podesavanja.installButtonX, Podesavanja.installButtonY);
-        nativeAdObject.transform.GetChild(3).transform.localPosition = new Vector2(Podesavanja.adImageX, Podesavanja.adImageY);
+        nativeAdObject.transform.GetChild(1).localPosition = new Vector2(Podesavanja.adIconX, Podesavanja.adIconY);
+        nativeAdObject.transform.GetChild(2).localPosition = new Vector2(Podesavanja.infoIconX, Podesavanja.infoIconY);
+        nativeAdObject.transform.GetChild(4).localPosition = new Vector2(Podesavanja.installButtonX, Podesavanja.installButtonY);
+        nativeAdObject.transform.GetChild(3).localPosition = new Vector2(Podesavanja.adImageX, Podesavanja.adImageY);
         nativeAdObject.transform.GetChild(3).GetComponent<RectTransform>().sizeDelta = new Vector2(Podesavanja.adImageSize, Podesavanja.adImageSize);
 
         nativeAdObject.transform.GetChild(5).GetComponent<RectTransform>().localPosition = new Vector3(Podesavanja.adHeaderX, Podesavanja.adHeaderY, 0);

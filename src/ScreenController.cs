@@ -75,7 +75,7 @@ public class ScreenController : MonoBehaviour
 
         for (int i = 0; i < puzzleContentHolder.transform.childCount; i++)
         {
-            puzzleContentHolder.transform.GetChild(i).transform.gameObject.SetActive(true);
+            puzzleContentHolder.transform.GetChild(i).gameObject.SetActive(true);
         }
 
         if (GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length > 0)
@@ -119,7 +119,7 @@ public class ScreenController : MonoBehaviour
 
         for (int i = 0; i < puzzleContentHolder.transform.childCount; i++)
         {
-           puzzleContentHolder.transform.GetChild(i).transform.gameObject.SetActive(true);
+           puzzleContentHolder.transform.GetChild(i).gameObject.SetActive(true);
         }
 
         if (GameObject.FindGameObjectsWithTag("PuzzlePieceParent").Length > 0)
@@ -137,7 +137,7 @@ public class ScreenController : MonoBehaviour
                         {
                             for (int n = 0; n < puzzleContentHolder.transform.childCount; n++)
                             {
-                                if (puzzleContentHolder.transform.GetChild(n).transform.gameObject.name == child.name)
+                                if (puzzleContentHolder.transform.GetChild(n).gameObject.name == child.name)
                                 {
                                     child.SetActive(false);
                                 }
@@ -159,26 +159,26 @@ public class ScreenController : MonoBehaviour
     // metoda koja menja sprite na edge
     void ChangeEdgeSprite(bool active)
     {
-        edgesButton.transform.GetChild(0).transform.gameObject.SetActive(active);
-        edgesButton.transform.GetChild(1).transform.gameObject.SetActive(!active);
+        edgesButton.transform.GetChild(0).gameObject.SetActive(active);
+        edgesButton.transform.GetChild(1).gameObject.SetActive(!active);
     }
 
     //metoda koja menja sprite na ugaonim
     void ChangeCornersSprite(bool active)
     {
-        corrnersButton.transform.GetChild(0).transform.gameObject.SetActive(active);
-        corrnersButton.transform.GetChild(1).transform.gameObject.SetActive(!active);
+        corrnersButton.transform.GetChild(0).gameObject.SetActive(active);
+        corrnersButton.transform.GetChild(1).gameObject.SetActive(!active);
     }
 
     //metoda koja menja sliku hint-a privremeno
     IEnumerator ChangeHintSprite()
     {
         Debug.Log("PROMENI SPRITE");
-        hintButton.transform.GetChild(0).transform.gameObject.SetActive(true);
-        hintButton.transform.GetChild(1).transform.gameObject.SetActive(false);
+        hintButton.transform.GetChild(0).gameObject.SetActive(true);
+        hintButton.transform.GetChild(1).gameObject.SetActive(false);
         yield return new WaitForSeconds(1f);
-        hintButton.transform.GetChild(0).transform.gameObject.SetActive(false);
-        hintButton.transform.GetChild(1).transform.gameObject.SetActive(true);
+        hintButton.transform.GetChild(0).gameObject.SetActive(false);
+        hintButton.transform.GetChild(1).gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -188,8 +188,8 @@ public class ScreenController : MonoBehaviour
     {
        
             corrnersButton.transform.GetComponent<UnityEngine.UI.Button>().enabled = false;
-            corrnersButton.transform.GetChild(0).transform.gameObject.SetActive(true);
-            corrnersButton.transform.GetChild(1).transform.gameObject.SetActive(false);
+            corrnersButton.transform.GetChild(0).gameObject.SetActive(true);
+            corrnersButton.transform.GetChild(1).gameObject.SetActive(false);
         
     }
 
@@ -197,8 +197,8 @@ public class ScreenController : MonoBehaviour
     {
       
             edgesButton.transform.GetComponent<UnityEngine.UI.Button>().enabled = false;
-            edgesButton.transform.GetChild(0).transform.gameObject.SetActive(true);
-            edgesButton.transform.GetChild(1).transform.gameObject.SetActive(false);
+            edgesButton.transform.GetChild(0).gameObject.SetActive(true);
+            edgesButton.transform.GetChild(1).gameObject.SetActive(false);
         
     }
 
@@ -209,7 +209,7 @@ public class ScreenController : MonoBehaviour
     {
         for (int j = 0; j < puzzleContentHolder.transform.childCount; j++)
         {
-            puzzleContentHolder.transform.GetChild(j).transform.gameObject.SetActive(true);
+            puzzleContentHolder.transform.GetChild(j).gameObject.SetActive(true);
         }
     }
 }

@@ -127,14 +127,14 @@ public class SettingsGamePageScript : MonoBehaviour {
 		ScreenController.instanca.ClickedOnPreview();
 		var HudCanvas = GameObject.Find("HudCanvas");
 
-        HudCanvas.transform.GetChild(1).transform.gameObject.SetActive(true);
-		HudCanvas.transform.GetChild(0).transform.GetChild(0).transform.gameObject.SetActive(true);
-		HudCanvas.transform.GetChild(0).transform.GetChild(1).transform.gameObject.SetActive(true);
-		HudCanvas.transform.GetChild(0).transform.GetChild(2).transform.gameObject.SetActive(true);
-		HudCanvas.transform.GetChild(0).transform.GetChild(3).transform.gameObject.SetActive(true);
+        HudCanvas.transform.GetChild(1).gameObject.SetActive(true);
+		HudCanvas.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
+		HudCanvas.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
+		HudCanvas.transform.GetChild(0).GetChild(2).gameObject.SetActive(true);
+		HudCanvas.transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
 
 
-		GameObject.Find("PuzzleHolderCanvas").transform.GetChild(0).transform.gameObject.SetActive(true);
+		GameObject.Find("PuzzleHolderCanvas").transform.GetChild(0).gameObject.SetActive(true);
 		gameObject.SetActive(false);
 	}
 
@@ -184,7 +184,7 @@ public class SettingsGamePageScript : MonoBehaviour {
 		}
 		else
 		{
-			noInternetDialog.transform.GetChild(0).transform.gameObject.SetActive(true);
+			noInternetDialog.transform.GetChild(0).gameObject.SetActive(true);
 		}
 	}
 }
