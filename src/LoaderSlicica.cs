@@ -186,7 +186,7 @@ public class LoaderSlicica : MonoBehaviour
         Podesavanja.SetAspectRatio();
         SetSplashElements();
 
-        downloadingScreen = GameObject.Find("DownloadCanvas");
+        downloadingScreen = GameObject.Find("DownloadCanvas").transform.gameObject;
         holderForPuzzleHolder = GameObject.Find("Canvas");
         puzzleHolder = GameObject.Find("Canvas").transform.GetChild(0).GetChild(1).GetChild(0).GetChild(0).gameObject;
         Canvas holderCanvas = GameObject.Find("Canvas").GetComponent<Canvas>();

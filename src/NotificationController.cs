@@ -24,7 +24,7 @@ public class NotificationController : MonoBehaviour {
 
 	public void ScheduleAllNotifs() {
 
-		GameObject xml = GameObject.Find ("Localization");
+		GameObject xml = GameObject.Find ("Localization").transform.gameObject;
 
 		var dayOfWeek = System.DateTime.Now.DayOfWeek;
 
